@@ -613,7 +613,7 @@ namespace Assets.Scripts
 					y = Mathf.Sin(angle) * speed * distance * 2f;
 				}
 				
-				if (currentBossState == Boss.BossStates.BossSkullCast || 
+				if (currentBossState == Boss.BossStates.BossSkullFocusFire || 
 				    currentBossState == Boss.BossStates.BossSkullFocusFire || 
 				    currentBossState == Boss.BossStates.BossSkullRaiseSkeletons || 
 				    currentBossState == Boss.BossStates.BossSkeletonTwinWarriorBattlecry || 
@@ -871,7 +871,7 @@ namespace Assets.Scripts
 						{
 							case Spell.TypesOfSpell.Fireball:
 								Main.ObjectiveFireballMonstersKilled++;
-								if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Kill_with_fireball) == Balance.ObjectiveState.Completed)
+								if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Kill_with_fireball) == Main.ObjectiveState.Completed)
 								{
 									ObjectiveCompleteTextOverMonster(Balance.ObjectiveProgressText(Main.ObjectiveFireballMonstersKilled, Balance.ActualLevelNumber(Main.CurrentLevel), Balance.Objective.Kill_with_fireball));
 								}
@@ -879,7 +879,7 @@ namespace Assets.Scripts
 							
 							case Spell.TypesOfSpell.Pyroblast:
 								Main.ObjectivePyroblastMonstersKilled++;
-								if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Kill_with_pyroblast) == Balance.ObjectiveState.Completed)
+								if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Kill_with_pyroblast) == Main.ObjectiveState.Completed)
 								{
 									ObjectiveCompleteTextOverMonster(Balance.ObjectiveProgressText(Main.ObjectivePyroblastMonstersKilled, Balance.ActualLevelNumber(Main.CurrentLevel), Balance.Objective.Kill_with_pyroblast));
 								}
@@ -887,7 +887,7 @@ namespace Assets.Scripts
 							
 							case Spell.TypesOfSpell.Windflaw:
 								Main.ObjectiveWindflawMonstersKilled++;
-								if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Kill_with_windflaw) == Balance.ObjectiveState.Completed)
+								if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Kill_with_windflaw) == Main.ObjectiveState.Completed)
 								{
 									ObjectiveCompleteTextOverMonster(Balance.ObjectiveProgressText(Main.ObjectiveWindflawMonstersKilled, Balance.ActualLevelNumber(Main.CurrentLevel), Balance.Objective.Kill_with_windflaw));
 								}
@@ -895,7 +895,7 @@ namespace Assets.Scripts
 							
 							case Spell.TypesOfSpell.Acidcloud:
 								Main.ObjectiveAcidcloudMonstersKilled++;
-								if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Kill_with_acidcloud) == Balance.ObjectiveState.Completed)
+								if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Kill_with_acidcloud) == Main.ObjectiveState.Completed)
 								{
 									ObjectiveCompleteTextOverMonster(Balance.ObjectiveProgressText(Main.ObjectiveAcidcloudMonstersKilled, Balance.ActualLevelNumber(Main.CurrentLevel), Balance.Objective.Kill_with_acidcloud));
 								}
@@ -903,7 +903,7 @@ namespace Assets.Scripts
 							
 							case Spell.TypesOfSpell.Thunderstorm:
 								Main.ObjectiveThunderstormMonstersKilled++;
-								if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Kill_with_thunderstorm) == Balance.ObjectiveState.Completed)
+								if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Kill_with_thunderstorm) == Main.ObjectiveState.Completed)
 								{
 									ObjectiveCompleteTextOverMonster(Balance.ObjectiveProgressText(Main.ObjectiveThunderstormMonstersKilled, Balance.ActualLevelNumber(Main.CurrentLevel), Balance.Objective.Kill_with_thunderstorm));
 								}
@@ -1260,7 +1260,7 @@ namespace Assets.Scripts
 				}
 				#endregion
 
-				if (Main.GameState == Main.GameStates.GameRunning)
+				if (Main.GameState == Main.GameStates.Game)
 				{
 					PlaySound(DeathSound);
 					PlaySound(DeathVoiceSound);
@@ -1269,7 +1269,7 @@ namespace Assets.Scripts
 					if (_frozen > 0f)
 					{
 						Main.ObjectiveFrozenMonstersKilled++;
-						if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Ice_crusher) == Balance.ObjectiveState.Completed)
+						if (Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Ice_crusher) == Main.ObjectiveState.Completed)
 						{
 							ObjectiveCompleteTextOverMonster(Balance.ObjectiveProgressText(Main.ObjectiveFrozenMonstersKilled, Balance.ActualLevelNumber(Main.CurrentLevel), Balance.Objective.Ice_crusher));
 						}
@@ -1284,7 +1284,7 @@ namespace Assets.Scripts
 
 					if (Main.CurrentLevel == 0)
 					{
-						if (Main.CurrentTutorialStep == Tutorial.TutorialSteps.BasicAttack || Main.CurrentTutorialStep == Tutorial.TutorialSteps.FireballPractice)
+						if (Main.CurrentTutorialStep == Tutorial.TutorialSteps.FireballShow || Main.CurrentTutorialStep == Tutorial.TutorialSteps.FireballPractice)
 						{
 							Tutorial.ChangeObjectiveProgress(1);
 						}

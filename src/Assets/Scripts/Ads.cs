@@ -66,7 +66,7 @@ namespace Assets.Scripts
 
                             foreach (Transform child in Main.GuiCompleteLevel.transform.FindChild("Watch_Ad"))
                             {
-                                if (child.GetComponent<GuiSprite>() != null && child.GetComponent<GuiSprite>().ButtonAction != GuiSprite.Action.None)
+                                if (child.GetComponent<GuiSprite>() != null && child.GetComponent<GuiSprite>().ButtonAction != GuiSprite.ButtonActions.None)
                                 {
                                     Main.GuiButtons.Remove(child.gameObject);
                                 }

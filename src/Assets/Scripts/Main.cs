@@ -1142,7 +1142,7 @@ namespace Assets.Scripts
 					{
 						if (TapInFortZone(true))
 						{
-							Player.StartCastingSpell(Spell.TypesOfSpell.Fireball);
+							Player.StartCastingSpell(Spell.TypesOfSpell.Fireball, false);
 						}
 						else
 						{

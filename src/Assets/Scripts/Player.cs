@@ -90,7 +90,7 @@ namespace Assets.Scripts
 			if (Health < MaxHealth)
 			{
 				//Health regen after upgrade system added
-				if (Main.CurrentLevel != (int) Main.SingleLevels.FirstOne || (Main.CurrentLevel == (int) Main.SingleLevels.FirstOne && Health > 15.0f) ) //to prevent unpredicted death in first level
+				if (Main.CurrentLevel != 0 || (Main.CurrentLevel == 0 && Health > 15.0f) ) //to prevent unpredicted death in first level
 				{
 					//normal regen
 					if (HealthRegen > 0f)
@@ -159,7 +159,7 @@ namespace Assets.Scripts
 		public static void ChangeGameGold(int goldAmount)
 		{
 			Gold += goldAmount;
-			Main.ChangeGold(goldAmount);
+			Main.ChangeGold(goldAmount, true);
 			TextRefreshGold();
 		}
 		
@@ -250,12 +250,12 @@ namespace Assets.Scripts
                 if (!Main.ObjectiveDamageReceived)
                 {
                     Main.ObjectiveDamageReceived = true;
-                    Main.CheckForObjectivesCompletedOrFailed(new Balance.Objective[] {Balance.Objective.Dont_receive_damage});
+                    Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Dont_receive_damage);
                 }
 
 				if (Health <= 0) //just lost
 				{
-					if (Main.CurrentLevel != (int) Main.SingleLevels.FirstOne) //not first level
+					if (Main.CurrentLevel != 0) //not first level
 					{
 						Player.Kill();
 					}
@@ -411,7 +411,7 @@ namespace Assets.Scripts
 				{ //cast fireball when time is out
 
 					//no ultimates in first level practice
-					if (Main.CurrentLevel != (int) Main.SingleLevels.FirstOne || (Main.CurrentTutorialStep != Tutorial.TutorialSteps.NotInstalled && Main.CurrentTutorialStep != Tutorial.TutorialSteps.FireballPractice) )
+					if (Main.CurrentLevel != 0 || (Main.CurrentTutorialStep != Tutorial.TutorialSteps.FireballShow && Main.CurrentTutorialStep != Tutorial.TutorialSteps.FireballPractice) )
 					{
 						Player.UltimateCastingTimeLeft -= Time.deltaTime;
 						if (Player.UltimateCastingTimeLeft <= 0f)
@@ -481,7 +481,7 @@ namespace Assets.Scripts
             if (!Main.ObjectiveUsedNotFireSpell)
             {
                 Main.ObjectiveUsedNotFireSpell = true;
-                Main.CheckForObjectivesCompletedOrFailed(new Balance.Objective[] { Balance.Objective.Use_fire_spells });
+                Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Use_fire_spells);
             }
 
 
@@ -508,14 +508,14 @@ namespace Assets.Scripts
 				int killedCount = 0;
                 for (int i = 0; i < Main.Monsters.Count; i++)
 				{
-					Monster.StateAfterDamage monsterState = Main.Monsters[i].GetComponent<Monster>().DealDamage(Spell.DamageAfterUpgrades(400f, Spell.Elements.Lightning), Spell.TypesOfSpell.Thunderstorm);
+					Monster.StateAfterDamage monsterState = Main.Monsters[i].GetComponent<Monster>().DealDamage(Spell.DamageAfterUpgrades(400f, Spell.Elements.Lightning), Spell.TypesOfSpell.Thunderstorm, false, true);
 
 					if (monsterState == Monster.StateAfterDamage.Killed)
 					{
 						i--;
 					}
 
-					if (monsterState == Monster.StateAfterDamage.GoNoFurther || monsterState == Monster.StateAfterDamage.Killed)
+					if (monsterState == Monster.StateAfterDamage.Damaged || monsterState == Monster.StateAfterDamage.Killed)
 					{
 						killedCount++;
 					}
@@ -550,7 +550,7 @@ namespace Assets.Scripts
 			//check if the spell is enough and can be casted
 			Spell.TypesOfSpell typeOfSpell = Player.CatchedSpell.GetComponent<Spell>().TypeOfSpell;
 			bool castIt = false;
-			if (typeOfSpell != Spell.TypesOfSpell.NotAvaliable && typeOfSpell != Spell.TypesOfSpell.Pyroblast)
+			if (typeOfSpell != Spell.TypesOfSpell.None && typeOfSpell != Spell.TypesOfSpell.Pyroblast)
 			{ //ultimate abilities can be casted only when the cooldown is 0
 				UltimateSpells.TryToCast(typeOfSpell);
 
@@ -560,7 +560,7 @@ namespace Assets.Scripts
                 if (!Main.ObjectiveUsedNotFireSpell)
                 {
                     Main.ObjectiveUsedNotFireSpell = true;
-                    Main.CheckForObjectivesCompletedOrFailed(new Balance.Objective[] { Balance.Objective.Use_fire_spells });
+                    Main.CheckForObjectivesCompletedOrFailed(Balance.Objective.Use_fire_spells);
                 }
 
 			}

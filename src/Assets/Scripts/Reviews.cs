@@ -28,7 +28,7 @@ namespace Assets.Scripts
 
         public static void WaitToShowRateGameWindow()
         {
-            if (Main.GameState == Main.GameStates.MainMenu && Main.MainMenuTab == Main.MainMenuTabs.Select && !Main.SelectLevelWindowActive)
+            if (Main.GameState == Main.GameStates.MainMenu && Main.MainMenuTab == Main.MainMenuTabs.Levels && !Main.SelectLevelWindowActive)
             {
                 if (ShowWindowCurrentTime < ShowWindowMaxTime)
                 {

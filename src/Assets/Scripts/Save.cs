@@ -1,4 +1,4 @@
-using Reviews;
+using static Assets.Scripts.Reviews;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

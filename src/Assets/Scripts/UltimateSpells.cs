@@ -50,7 +50,7 @@ namespace Assets.Scripts
                     maxCharges = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_charges, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Frostblast_charges]);
 
                     if (Main.CurrentLevel == 0)
-                        if (Main.CurrentTutorialStep == Tutorial.TutorialSteps.None || 
+                        if (Main.CurrentTutorialStep == Tutorial.TutorialSteps.FireballShow || 
                             Main.CurrentTutorialStep == Tutorial.TutorialSteps.FireballPractice ||
                             Main.CurrentTutorialStep == Tutorial.TutorialSteps.PyroblastShow ||
                             Main.CurrentTutorialStep == Tutorial.TutorialSteps.PyroblastPractice)

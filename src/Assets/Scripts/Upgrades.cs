@@ -227,7 +227,7 @@ namespace Assets.Scripts
             double result = 0;
 
             // зашита от накликивания в тутор (сброс прогресса)
-            if (Main.GameState == Main.GameStates.WorldMapOrTutorial && Main.CurrentLevel == 0)
+            if (Main.GameState == Main.GameStates.Game && Main.CurrentLevel == 0)
                 progress = 0;
 
             switch (upgradeType)

@@ -682,7 +682,7 @@ namespace Assets.Scripts
                     break;
                 case ButtonActions.RateGameYes:
                     GameAnalytics.LeaveReview(GameAnalytics.LeaveReviewType.DialogYes, Reviews.CurrentStoreName());
-                    if (Reviews.GetCurrentStoreType() != Reviews.StoreTypes.None)
+                    if (Reviews.GetCurrentStoreType() != Reviews.TypeOfStore.None)
                     {
                         Reviews.GoToApplicationInStore();
                     }

@@ -12,7 +12,7 @@ namespace Assets.Scripts
         public static void DebugCheatAddGold()
         {
             var delta = 2000000;
-            Main.ChangeGold(delta);
+            Main.ChangeGold(delta, false);
             Save.WriteOnDisk();
 
             if (Main.GuiUpgradeWindow != null)
@@ -30,7 +30,7 @@ namespace Assets.Scripts
         public static void DebugCheatDecreaseGold()
         {
             var delta = Save.Gold / 2;
-            Main.ChangeGold(-delta);
+            Main.ChangeGold(-delta, false);
             Save.WriteOnDisk();
 
             if (Main.GuiUpgradeWindow != null)
@@ -184,10 +184,10 @@ namespace Assets.Scripts
         public static long ContinuousScreenshotingFrameNumber;
 
 
-        public const Monster.TypeOfMonster DebugSpawningMonster = Monster.TypeOfMonster.Switcher;
+        public const Monster.TypeOfMonster DebugSpawningMonster = Monster.TypeOfMonster.Skeleton_wizard_purple;
         public const float DebugSpawnMonsterMinTime = 4.21f;
         public const float DebugSpawnMonsterMaxTime = 5.5f;
-        public const Monster.TypeOfMonster DebugSpawningBoss = Monster.TypeOfMonster.SwitcherBoss;
+        public const Monster.TypeOfMonster DebugSpawningBoss = Monster.TypeOfMonster.Boss_skeleton_twin_mage;
 
 
         // debug on/off:

@@ -1,0 +1,204 @@
+// The first scene, as Unity would load it: the main camera, Main (with its AudioSource), Music (with the
+// AudioSource children "0" and "1") and IapPurchaser; then frames, taps, swipes, keys and button presses
+// given as a player gives them. The host and the tests both start the game through this class.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Assets.Scripts;
+using UnityEngine;
+
+namespace WizardSwipe.Host
+{
+	public static class Scene
+	{
+		public const float FrameTime = 1f / 60f;
+		private const int SwipeFrames = 8;
+
+		// A fresh first scene: the game's static state as at program start, the engine stand-in emptied.
+		public static void Start(RuntimePlatform platform, string playerPrefsFile)
+		{
+			PlayerLoop.Reset();
+			Input.Reset();
+			Application.platform = platform;
+			Application.QuitRequested = false;
+			PlayerPrefs.FilePath = playerPrefsFile;
+			foreach (Type type in typeof(Main).Assembly.GetTypes())
+			{
+				ResetStatics(type);
+			}
+
+			GameObject camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			camera.transform.position = new Vector3(0, 0, -10);
+
+			GameObject main = new GameObject("Main");
+			main.AddComponent<AudioSource>();
+			main.AddComponent<Main>();
+
+			GameObject music = new GameObject("Music");
+			for (int i = 0; i < 2; i++)
+			{
+				new GameObject(i.ToString(), typeof(AudioSource)).transform.SetParent(music.transform, false);
+			}
+			music.AddComponent<Music>();
+
+			new GameObject("IapPurchaser", typeof(IapPurchaser));
+		}
+
+		private static void ResetStatics(Type type)
+		{
+			if (type.IsGenericTypeDefinition)
+			{
+				return;
+			}
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsLiteral && !field.IsInitOnly)
+				{
+					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
+			}
+			if (type.TypeInitializer != null)
+			{
+				type.TypeInitializer.Invoke(null, null);
+			}
+		}
+
+		public static void Frames(int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				PlayerLoop.Frame(FrameTime);
+			}
+		}
+
+		// Finger or mouse down at the first point, moved along to the last, held there, then lifted.
+		public static void Touch(Vector2 from, Vector2 to, int moveFrames, int holdFrames)
+		{
+			bool mobile = Main.MobileBuild();
+			Pointer(from, TouchPhase.Began, mobile);
+			for (int i = 1; i <= moveFrames; i++)
+			{
+				Pointer(Vector2.Lerp(from, to, i / (float)moveFrames), TouchPhase.Moved, mobile);
+			}
+			for (int i = 0; i < holdFrames; i++)
+			{
+				Pointer(to, TouchPhase.Stationary, mobile);
+			}
+			Pointer(to, TouchPhase.Ended, mobile);
+		}
+
+		private static void Pointer(Vector2 position, TouchPhase phase, bool mobile)
+		{
+			if (mobile)
+			{
+				Input.FeedTouch(0, position, phase);
+			}
+			else
+			{
+				Input.mousePosition = position;
+				Input.FeedMouseButton(0, phase != TouchPhase.Ended);
+			}
+			Frames(1);
+		}
+
+		public static void Tap(float x, float y)
+		{
+			Touch(new Vector2(x, y), new Vector2(x, y), 0, 0);
+		}
+
+		public static void Swipe(float x1, float y1, float x2, float y2)
+		{
+			Touch(new Vector2(x1, y1), new Vector2(x2, y2), SwipeFrames, 0);
+		}
+
+		public static void Hold(float x, float y, int frames)
+		{
+			Touch(new Vector2(x, y), new Vector2(x, y), 0, frames);
+		}
+
+		public static void Key(KeyCode key)
+		{
+			Input.FeedKey(key);
+			Frames(1);
+		}
+
+		// Taps a button carrying this action (and level number or upgrade), through Main's own tap handling.
+		// It stands in for the prefab's button, whose place on screen is art that isn't here: it copies the
+		// values of the scene's button of that action where there is one (blocked, selected, requirement).
+		public static void Press(GuiSprite.ButtonActions action, string argument = null)
+		{
+			GuiSprite real = Main.GuiButtons.Where(b => b != null).Select(b => b.GetComponent<GuiSprite>())
+				.FirstOrDefault(b => b.ButtonAction == action && b.gameObject.activeInHierarchy && Matches(b, argument));
+			GameObject button = new GameObject("Press_" + action);
+			GuiSprite sprite = button.AddComponent<GuiSprite>();
+			sprite.ButtonAction = action;
+			if (real != null)
+			{
+				sprite.IntVariable = real.IntVariable;
+				sprite.Upgrade = real.Upgrade;
+				sprite.UpgradeRequired = real.UpgradeRequired;
+				sprite.ButtonBlocked = real.ButtonBlocked;
+				sprite.TabSelected = real.TabSelected;
+			}
+			else if (argument != null)
+			{
+				int number;
+				if (int.TryParse(argument, out number))
+				{
+					sprite.IntVariable = number;
+				}
+				else
+				{
+					sprite.Upgrade = (Upgrades.UpgradeType)Enum.Parse(typeof(Upgrades.UpgradeType), argument, true);
+				}
+			}
+			sprite.ColliderXByWidth = 0.5f;
+			sprite.ColliderYByHeight = 0.5f;
+			sprite.ColliderXSizeByWidth = 1;
+			sprite.ColliderYSizeByHeight = 1;
+			Main.GuiButtons.Insert(0, button);
+			Tap(Screen.width * 0.5f, Screen.height * 0.5f);
+			Main.GuiButtons.Remove(button);
+			UnityEngine.Object.Destroy(button);
+			Frames(1);
+		}
+
+		private static bool Matches(GuiSprite button, string argument)
+		{
+			return argument == null || button.IntVariable.ToString() == argument || string.Equals(button.Upgrade.ToString(), argument, StringComparison.OrdinalIgnoreCase);
+		}
+
+		// What the game shows: its state, then the text of every active text mesh.
+		public static string Show()
+		{
+			StringBuilder show = new StringBuilder();
+			show.AppendLine("state: " + Main.GameState + (Main.GameState == Main.GameStates.MainMenu ? " / " + Main.MainMenuTab : "") + (Main.GamePaused ? " (paused)" : ""));
+			show.AppendLine("level: " + Main.CurrentLevel + ", wave " + Main.CurrentWaveNumber + " of " + Main.CurrentMaximumWaves + (Main.CurrentLevel == 0 ? ", tutorial step " + Main.CurrentTutorialStep : ""));
+			show.AppendLine("gold: " + Save.Gold + ", unlocked levels: " + Save.UnlockedLevels + ", wall: " + Player.Health + "/" + Player.MaxHealth + ", mana: " + Mathf.RoundToInt(Player.Mana) + "/" + Player.MaxMana);
+			show.AppendLine("monsters: " + string.Join(", ", Main.Monsters.Where(m => m != null).Select(m => m.name.Replace("(Clone)", ""))));
+			show.AppendLine("spells: " + string.Join(", ", Main.Spells.Where(s => s != null).Select(s => s.GetComponent<Spell>().TypeOfSpell)));
+			List<string> windows = new List<string>();
+			if (Main.DialogWindowActive) windows.Add("dialog");
+			if (Main.SelectLevelWindowActive) windows.Add("level window");
+			if (Main.SelectUpgradeWindowActive) windows.Add("upgrade window");
+			if (Main.GuiLocalesWindow != null) windows.Add("languages");
+			if (Main.GuiAbout != null) windows.Add("about");
+			if (Main.GuiRateGameWindow != null) windows.Add("rate the game");
+			show.AppendLine("windows: " + string.Join(", ", windows));
+			foreach (string text in Texts())
+			{
+				show.AppendLine("  \"" + text.Replace("\n", " / ") + "\"");
+			}
+			return show.ToString();
+		}
+
+		public static IEnumerable<string> Texts()
+		{
+			return UnityEngine.Object.FindObjectsOfType<TextMesh>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t));
+		}
+	}
+}
