@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using Assets.Scripts;
 using UnityEngine;
@@ -63,7 +64,12 @@ namespace WizardSwipe.Host
 			}
 			if (type.TypeInitializer != null)
 			{
-				type.TypeInitializer.Invoke(null, null);
+				// A type initializer runs once per process; called again here, it sets the initial values anew.
+				DynamicMethod rerun = new DynamicMethod("Rerun" + type.Name, null, Type.EmptyTypes, type.Module, true);
+				ILGenerator il = rerun.GetILGenerator();
+				il.Emit(OpCodes.Call, type.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				rerun.Invoke(null, null);
 			}
 		}
 

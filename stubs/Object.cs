@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -428,9 +429,42 @@ namespace UnityEngine
 			return Owner.tag == otherTag;
 		}
 
+		// As Unity's Instantiate: a new component whose serialized fields are copied from this one (the engine's
+		// own state; of the game's, the public fields that are not [NonSerialized]); arrays and lists copied,
+		// null ones made empty.
 		internal virtual Component CloneComponent()
 		{
-			return (Component)MemberwiseClone();
+			Component copy = (Component)Activator.CreateInstance(GetType(), true);
+			for (Type type = GetType(); type != typeof(Component); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool engine = type.Assembly == typeof(Component).Assembly;
+					if (field.IsInitOnly || field.IsNotSerialized || (!engine && !field.IsPublic) || field.Name == "Awoken" || field.Name == "Started")
+					{
+						continue;
+					}
+					field.SetValue(copy, CopyValue(field.FieldType, field.GetValue(this)));
+				}
+			}
+			return copy;
+		}
+
+		private static object CopyValue(Type type, object value)
+		{
+			if (type.IsArray)
+			{
+				return value == null ? Array.CreateInstance(type.GetElementType(), 0) : ((Array)value).Clone();
+			}
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				return value == null ? Activator.CreateInstance(type) : Activator.CreateInstance(type, value);
+			}
+			if (type == typeof(string))
+			{
+				return value ?? "";
+			}
+			return value;
 		}
 	}
 
@@ -460,15 +494,6 @@ namespace UnityEngine
 		public bool isActiveAndEnabled
 		{
 			get { return _enabled && Owner.activeInHierarchy; }
-		}
-
-		internal override Component CloneComponent()
-		{
-			Behaviour copy = (Behaviour)base.CloneComponent();
-			copy.Awoken = false;
-			copy.Started = false;
-			copy.Destroyed = false;
-			return copy;
 		}
 
 		internal void Wake()
@@ -506,13 +531,6 @@ namespace UnityEngine
 		public void StopAllCoroutines()
 		{
 			Coroutines.Clear();
-		}
-
-		internal override Component CloneComponent()
-		{
-			MonoBehaviour copy = (MonoBehaviour)base.CloneComponent();
-			typeof(MonoBehaviour).GetField("Coroutines", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(copy, new List<Coroutine>());
-			return copy;
 		}
 
 		public static void print(object message)
@@ -581,18 +599,6 @@ namespace UnityEngine
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public RequireComponent(Type type)
-		{
-		}
-	}
 }
 
 namespace UnityEngine.Serialization

@@ -8,8 +8,23 @@ namespace UnityEngine
 {
 	public class Rigidbody2D : Component
 	{
+		private bool _isKinematic;
+
 		public Vector2 velocity;
-		public bool isKinematic;
+
+		// Made kinematic, a body stops; given a velocity afterwards, it still moves.
+		public bool isKinematic
+		{
+			get { return _isKinematic; }
+			set
+			{
+				_isKinematic = value;
+				if (value)
+				{
+					velocity = Vector2.zero;
+				}
+			}
+		}
 	}
 
 	public abstract class Collider2D : Behaviour

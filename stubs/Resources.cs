@@ -27,7 +27,7 @@ namespace UnityEngine
 		private static readonly Dictionary<string, Object> Loaded = new Dictionary<string, Object>();
 		private static Dictionary<string, List<string>> _manifest;
 
-		public static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static string Folder = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");
 
 		public static Object Load(string path)
 		{
@@ -202,9 +202,9 @@ namespace UnityEngine
 			{
 				return Enum.Parse(type, value);
 			}
-			if (type == typeof(string))
+			if (type == typeof(string) || (value.Length == 0 && !type.IsValueType))
 			{
-				return value;
+				return type == typeof(string) ? value : null;
 			}
 			if (type != typeof(Vector2) && type != typeof(Vector3) && type != typeof(Color))
 			{

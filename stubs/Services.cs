@@ -39,8 +39,25 @@ namespace UnityEngine.Purchasing
 		public const string Name = "AppleAppStore";
 	}
 
-	public class IDs : Dictionary<string, string>
+	// A product's id in each store: { id, store } pairs.
+	public class IDs : IEnumerable<KeyValuePair<string, string>>
 	{
+		private readonly Dictionary<string, string> _idByStore = new Dictionary<string, string>();
+
+		public void Add(string id, string store)
+		{
+			_idByStore[store] = id;
+		}
+
+		public IEnumerator<KeyValuePair<string, string>> GetEnumerator()
+		{
+			return _idByStore.GetEnumerator();
+		}
+
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+		{
+			return GetEnumerator();
+		}
 	}
 
 	public class ProductDefinition
@@ -130,7 +147,7 @@ namespace UnityEngine.Purchasing
 		{
 			ProductDefinition definition = new ProductDefinition();
 			definition.id = id;
-			definition.storeSpecificId = storeIds.Keys.FirstOrDefault() ?? id;
+			definition.storeSpecificId = storeIds.Select(p => p.Value).FirstOrDefault() ?? id;
 			Product product = new Product();
 			product.definition = definition;
 			product.metadata = new ProductMetadata();
