@@ -550,7 +550,7 @@ namespace Assets.Scripts
 			//check if the spell is enough and can be casted
 			Spell.TypesOfSpell typeOfSpell = Player.CatchedSpell.GetComponent<Spell>().TypeOfSpell;
 			bool castIt = false;
-			if (typeOfSpell != Spell.TypesOfSpell.None && typeOfSpell != Spell.TypesOfSpell.Pyroblast)
+			if (typeOfSpell != Spell.TypesOfSpell.Fireball && typeOfSpell != Spell.TypesOfSpell.Pyroblast)
 			{ //ultimate abilities can be casted only when the cooldown is 0
 				UltimateSpells.TryToCast(typeOfSpell);
 
