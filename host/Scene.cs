@@ -21,9 +21,7 @@ namespace WizardSwipe.Host
 		public static void Start(RuntimePlatform platform, string playerPrefsFile)
 		{
 			PlayerLoop.Reset();
-			Input.Reset();
 			Application.platform = platform;
-			Application.QuitRequested = false;
 			PlayerPrefs.FilePath = playerPrefsFile;
 			foreach (Type type in typeof(Main).Assembly.GetTypes())
 			{

@@ -430,7 +430,7 @@ namespace UnityEngine
 		}
 
 		// As Unity's Instantiate: a new component whose serialized fields are copied from this one (the engine's
-		// own state; of the game's, the public fields that are not [NonSerialized]); arrays and lists copied,
+		// own state; of the game's, the public fields); arrays and lists copied,
 		// null ones made empty.
 		internal virtual Component CloneComponent()
 		{
@@ -440,7 +440,7 @@ namespace UnityEngine
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					bool engine = type.Assembly == typeof(Component).Assembly;
-					if (field.IsInitOnly || field.IsNotSerialized || (!engine && !field.IsPublic) || field.Name == "Awoken" || field.Name == "Started")
+					if (field.IsInitOnly || (!engine && !field.IsPublic) || field.Name == "Awoken" || field.Name == "Started")
 					{
 						continue;
 					}

@@ -24,7 +24,7 @@ namespace UnityEngine
 	{
 		private const string ManifestName = "Prefabs.txt";
 		private static readonly string[] TextExtensions = { ".txt", ".csv", ".json", ".xml", ".bytes" };
-		private static readonly Dictionary<string, Object> Loaded = new Dictionary<string, Object>();
+		internal static readonly Dictionary<string, Object> Loaded = new Dictionary<string, Object>();
 		private static Dictionary<string, List<string>> _manifest;
 
 		public static string Folder = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");

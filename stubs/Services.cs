@@ -174,6 +174,13 @@ namespace UnityEngine.Purchasing
 			_paysForTests = pays;
 		}
 
+		internal static void Reset()
+		{
+			_paysForTests = false;
+			Purchases.Clear();
+			Prices.Clear();
+		}
+
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			Store store = new Store(listener);
