@@ -167,7 +167,15 @@ namespace WizardSwipe.Host
 			Main.GuiButtons.Insert(0, button);
 			Tap(Screen.width * 0.5f, Screen.height * 0.5f);
 			Main.GuiButtons.Remove(button);
-			UnityEngine.Object.Destroy(button);
+			if (real != null)
+			{
+				// what the press started on the button (a coroutine) lives as long as the scene's button
+				button.transform.SetParent(real.transform, false);
+			}
+			else
+			{
+				UnityEngine.Object.Destroy(button);
+			}
 			Frames(1);
 		}
 

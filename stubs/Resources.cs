@@ -1,7 +1,8 @@
 // Stand-in for Unity's Resources, TextAsset and AudioClip. Resources.Load(path) gives a TextAsset where a
 // text file of that path sits in the game's Resources folder (copied beside the program); otherwise a blank
 // placeholder prefab named after the path, built with the layer, components and values that the prefab
-// manifest (Resources/Prefabs.txt) gives that path and its children. There is no art and no sound.
+// manifest (Resources/Prefabs.txt) gives that path and its children. Load<AudioClip> gives a blank clip
+// named after the path. There is no art and no sound.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -38,6 +39,23 @@ namespace UnityEngine
 				Loaded[path] = asset;
 			}
 			return asset;
+		}
+
+		// As Load, typed; a sound (AudioClip) is a blank clip named after its path, as there are no sounds.
+		public static T Load<T>(string path) where T : Object
+		{
+			if (typeof(T) != typeof(AudioClip))
+			{
+				return Load(path) as T;
+			}
+			Object clip;
+			if (!Loaded.TryGetValue(path, out clip) || !(clip is AudioClip))
+			{
+				clip = new AudioClip();
+				clip.name = path.Substring(path.LastIndexOf('/') + 1);
+				Loaded[path] = clip;
+			}
+			return (T)clip;
 		}
 
 		private static TextAsset LoadText(string path)

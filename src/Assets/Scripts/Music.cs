@@ -35,7 +35,7 @@ namespace Assets.Scripts
 			transform.FindChild(_currentSource.ToString()).GetComponent<AudioSource>().Stop();
 			_currentSource = 1 - _currentSource;
 			AudioSource source = transform.FindChild(_currentSource.ToString()).GetComponent<AudioSource>();
-			source.clip = Resources.Load(MusicFolderPrefix + musicType) as AudioClip;
+			source.clip = Resources.Load<AudioClip>(MusicFolderPrefix + musicType);
 			source.loop = true;
 			source.volume = MusicVolumeKoef * Save.MusicVolume;
 			source.Play();
