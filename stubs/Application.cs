@@ -279,16 +279,33 @@ namespace UnityEngine
 		}
 	}
 
+	// Prints, collapsing a message repeated frame after frame into its first line, as the editor's console can.
 	public static class Debug
 	{
+		private static string _lastMessage;
+
 		public static void Log(object message)
 		{
-			Console.WriteLine(message);
+			if (Fresh(message))
+			{
+				Console.WriteLine(message);
+			}
 		}
 
 		public static void LogError(object message)
 		{
-			Console.Error.WriteLine(message);
+			if (Fresh(message))
+			{
+				Console.Error.WriteLine(message);
+			}
+		}
+
+		private static bool Fresh(object message)
+		{
+			string text = Convert.ToString(message);
+			bool fresh = text != _lastMessage;
+			_lastMessage = text;
+			return fresh;
 		}
 	}
 }
