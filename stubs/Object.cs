@@ -236,6 +236,10 @@ namespace UnityEngine
 			Component component = (Component)Activator.CreateInstance(type, true);
 			component.gameObject = this;
 			components.Add(component);
+			if (Placeholder)
+			{
+				Resources.ApplyDefaults(component);
+			}
 			if (InScene && activeInHierarchy && component is Behaviour)
 			{
 				((Behaviour)component).Wake();

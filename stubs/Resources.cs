@@ -107,6 +107,25 @@ namespace UnityEngine
 			}
 		}
 
+		// The "[*]" section: values every blank component of that type starts with on a placeholder (art sizes
+		// that any real prefab carries).
+		internal static void ApplyDefaults(Component component)
+		{
+			List<string> defaults;
+			if (Manifest.TryGetValue("*", out defaults))
+			{
+				foreach (string line in defaults)
+				{
+					int dot = line.IndexOf('.');
+					int equals = line.IndexOf('=');
+					if (FindType(line.Substring(0, dot).Trim()).IsInstanceOfType(component))
+					{
+						SetMember(component, line.Substring(dot + 1, equals - dot - 1).Trim(), line.Substring(equals + 1).Trim());
+					}
+				}
+			}
+		}
+
 		// "layer = 9", "+ Monster", "Monster.Health = 10"
 		private static void Apply(GameObject target, string line)
 		{
