@@ -8,7 +8,7 @@ namespace WizardSwipe.Host
 {
 	public static class Program
 	{
-		private const string Help = "commands: frames N | tap X Y | swipe X1 Y1 X2 Y2 | hold X Y N | key NAME | press ACTION [ARG] | show | quit";
+		private const string Help = "commands: frames N | tap X Y | swipe X1 Y1 X2 Y2 | hold X Y N | key NAME | wheel D | press ACTION [ARG] | show | quit";
 
 		public static int Main(string[] args)
 		{
@@ -64,6 +64,9 @@ namespace WizardSwipe.Host
 					break;
 				case "key":
 					Scene.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+					break;
+				case "wheel":
+					Scene.Wheel(float.Parse(words[1], CultureInfo.InvariantCulture));
 					break;
 				case "press":
 					Scene.Press((GuiSprite.ButtonActions)Enum.Parse(typeof(GuiSprite.ButtonActions), words[1], true), words.Length > 2 ? words[2] : null);

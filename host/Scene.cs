@@ -130,6 +130,13 @@ namespace WizardSwipe.Host
 			Frames(1);
 		}
 
+		// The mouse wheel turned for one frame: the "Mouse ScrollWheel" axis at that value (positive: up).
+		public static void Wheel(float axis)
+		{
+			Input.FeedAxis("Mouse ScrollWheel", axis);
+			Frames(1);
+		}
+
 		// Taps a button carrying this action (and level number or upgrade), through Main's own tap handling.
 		// It stands in for the prefab's button, whose place on screen is art that isn't here: it copies the
 		// values of the scene's button of that action where there is one (blocked, selected, requirement).
