@@ -60,11 +60,6 @@ namespace UnityEngine
 			return MouseUp[button];
 		}
 
-		public static bool GetMouseButton(int button)
-		{
-			return MouseHeld[button];
-		}
-
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return KeysDown.Contains(key);

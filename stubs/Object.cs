@@ -80,27 +80,12 @@ namespace UnityEngine
 			return clone;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Instantiate((Object)original);
-		}
-
 		public static void Destroy(Object obj)
 		{
 			if (!IsNull(obj))
 			{
 				PlayerLoop.DestroyQueue.Add(obj);
 			}
-		}
-
-		public static void Destroy(Object obj, float delay)
-		{
-			if (delay <= 0)
-			{
-				Destroy(obj);
-				return;
-			}
-			PlayerLoop.DelayedDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Component
@@ -281,12 +266,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public T GetComponentInChildren<T>()
-		{
-			T[] found = GetComponentsInChildren<T>();
-			return found.Length > 0 ? found[0] : default(T);
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			List<T> found = new List<T>(GetComponents<T>());
@@ -418,11 +397,6 @@ namespace UnityEngine
 			return Owner.GetComponents<T>();
 		}
 
-		public T GetComponentInChildren<T>()
-		{
-			return Owner.GetComponentInChildren<T>();
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return Owner.GetComponentsInChildren<T>();
@@ -495,11 +469,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled
-		{
-			get { return _enabled && Owner.activeInHierarchy; }
-		}
-
 		internal void Wake()
 		{
 			if (!Awoken)
@@ -532,15 +501,6 @@ namespace UnityEngine
 			return coroutine;
 		}
 
-		public void StopAllCoroutines()
-		{
-			Coroutines.Clear();
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 
 	public class YieldInstruction
