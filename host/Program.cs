@@ -8,7 +8,7 @@ namespace WizardSwipe.Host
 {
 	public static class Program
 	{
-		private const string Help = "commands: frames N | tap X Y | swipe X1 Y1 X2 Y2 | hold X Y N | key NAME | press ACTION [ARG] | show | quit";
+		private const string Help = "commands: frames N | tap X Y | swipe X1 Y1 X2 Y2 [N] | hold X Y N | key NAME | press ACTION [ARG] | show | quit";
 
 		public static int Main(string[] args)
 		{
@@ -57,7 +57,7 @@ namespace WizardSwipe.Host
 					Scene.Tap(Number(words[1]), Number(words[2]));
 					break;
 				case "swipe":
-					Scene.Swipe(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
+					Scene.Swipe(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]), words.Length > 5 ? Number(words[5]) : 0);
 					break;
 				case "hold":
 					Scene.Hold(Number(words[1]), Number(words[2]), Number(words[3]));

@@ -79,11 +79,15 @@ namespace WizardSwipe.Host
 			}
 		}
 
-		// Finger or mouse down at the first point, moved along to the last, held there, then lifted.
-		public static void Touch(Vector2 from, Vector2 to, int moveFrames, int holdFrames)
+		// Finger or mouse down at the first point (kept there pressFrames), moved along to the last, held there, then lifted.
+		public static void Touch(Vector2 from, Vector2 to, int moveFrames, int holdFrames, int pressFrames = 0)
 		{
 			bool mobile = Main.MobileBuild();
 			Pointer(from, TouchPhase.Began, mobile);
+			for (int i = 0; i < pressFrames; i++)
+			{
+				Pointer(from, TouchPhase.Stationary, mobile);
+			}
 			for (int i = 1; i <= moveFrames; i++)
 			{
 				Pointer(Vector2.Lerp(from, to, i / (float)moveFrames), TouchPhase.Moved, mobile);
@@ -114,9 +118,10 @@ namespace WizardSwipe.Host
 			Touch(new Vector2(x, y), new Vector2(x, y), 0, 0);
 		}
 
-		public static void Swipe(float x1, float y1, float x2, float y2)
+		// pressFrames: held at the first point before moving (a pyroblast is a hold, then a swipe)
+		public static void Swipe(float x1, float y1, float x2, float y2, int pressFrames = 0)
 		{
-			Touch(new Vector2(x1, y1), new Vector2(x2, y2), SwipeFrames, 0);
+			Touch(new Vector2(x1, y1), new Vector2(x2, y2), SwipeFrames, 0, pressFrames);
 		}
 
 		public static void Hold(float x, float y, int frames)
@@ -133,8 +138,17 @@ namespace WizardSwipe.Host
 		// Taps a button carrying this action (and level number or upgrade), through Main's own tap handling.
 		// It stands in for the prefab's button, whose place on screen is art that isn't here: it copies the
 		// values of the scene's button of that action where there is one (blocked, selected, requirement).
+		// A spell panel button is pressed at the bottom of the screen and its spell dragged straight up at
+		// column X (the argument; the middle if none), as a player throws it from the panel.
 		public static void Press(GuiSprite.ButtonActions action, string argument = null)
 		{
+			bool spellPanel = action >= GuiSprite.ButtonActions.SpellFrostblast && action <= GuiSprite.ButtonActions.SpellAcidcloud;
+			float x = Screen.width * 0.5f;
+			if (spellPanel && argument != null)
+			{
+				x = float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture);
+				argument = null;
+			}
 			GuiSprite real = Main.GuiButtons.Where(b => b != null).Select(b => b.GetComponent<GuiSprite>())
 				.FirstOrDefault(b => b.ButtonAction == action && b.gameObject.activeInHierarchy && Matches(b, argument));
 			GameObject button = new GameObject("Press_" + action);
@@ -165,7 +179,15 @@ namespace WizardSwipe.Host
 			sprite.ColliderXSizeByWidth = 1;
 			sprite.ColliderYSizeByHeight = 1;
 			Main.GuiButtons.Insert(0, button);
-			Tap(Screen.width * 0.5f, Screen.height * 0.5f);
+			if (spellPanel)
+			{
+				sprite.PressOnTap = true;
+				Touch(new Vector2(x, Screen.height * 0.1f), new Vector2(x, Screen.height * 0.7f), SwipeFrames, 0);
+			}
+			else
+			{
+				Tap(Screen.width * 0.5f, Screen.height * 0.5f);
+			}
 			Main.GuiButtons.Remove(button);
 			UnityEngine.Object.Destroy(button);
 			Frames(1);
@@ -183,7 +205,7 @@ namespace WizardSwipe.Host
 			show.AppendLine("state: " + Main.GameState + (Main.GameState == Main.GameStates.MainMenu ? " / " + Main.MainMenuTab : "") + (Main.GamePaused ? " (paused)" : ""));
 			show.AppendLine("level: " + Main.CurrentLevel + ", wave " + Main.CurrentWaveNumber + " of " + Main.CurrentMaximumWaves + (Main.CurrentLevel == 0 ? ", tutorial step " + Main.CurrentTutorialStep : ""));
 			show.AppendLine("gold: " + Save.Gold + ", unlocked levels: " + Save.UnlockedLevels + ", wall: " + Player.Health + "/" + Player.MaxHealth + ", mana: " + Mathf.RoundToInt(Player.Mana) + "/" + Player.MaxMana);
-			show.AppendLine("monsters: " + string.Join(", ", Main.Monsters.Where(m => m != null).Select(m => m.name.Replace("(Clone)", ""))));
+			show.AppendLine("monsters: " + string.Join(", ", Main.Monsters.Where(m => m != null).Select(m => m.name.Replace("(Clone)", "") + " " + ScreenPoint(m.transform.position))));
 			show.AppendLine("spells: " + string.Join(", ", Main.Spells.Where(s => s != null).Select(s => s.GetComponent<Spell>().TypeOfSpell)));
 			List<string> windows = new List<string>();
 			if (Main.DialogWindowActive) windows.Add("dialog");
@@ -198,6 +220,13 @@ namespace WizardSwipe.Host
 				show.AppendLine("  \"" + text.Replace("\n", " / ") + "\"");
 			}
 			return show.ToString();
+		}
+
+		// Where a monster stands on screen, in pixels: where to aim.
+		private static string ScreenPoint(Vector3 position)
+		{
+			Vector3 point = Camera.main.WorldToScreenPoint(position);
+			return "(" + Mathf.RoundToInt(point.x) + "," + Mathf.RoundToInt(point.y) + ")";
 		}
 
 		public static IEnumerable<string> Texts()
