@@ -15,7 +15,7 @@ namespace WizardSwipe.Tests
 		private const float ThrowY = 700;
 
 		// A new game past the tutorial with those levels unlocked and upgrades bought, started from the Levels tab.
-		private void PlayLevel(int level, int progress = 0, params Upgrades.UpgradeType[] bought)
+		private void PlayLevel(int level, int progress, params Upgrades.UpgradeType[] bought)
 		{
 			StartToStartScreen();
 			UnityEngine.Random.seed = level;
@@ -43,6 +43,11 @@ namespace WizardSwipe.Tests
 		private static string LastSpell()
 		{
 			return Main.Spells.Select(s => s.GetComponent<Spell>().TypeOfSpell.ToString()).LastOrDefault();
+		}
+
+		private static Color Borders()
+		{
+			return Main.GuiDamageBorders.transform.Find("Borders").GetComponent<tk2dSlicedSprite>().color;
 		}
 
 		private static string Charges(string spell)
@@ -157,9 +162,113 @@ namespace WizardSwipe.Tests
 			}
 			Assert.True(Shows("Victory!"));
 			Assert.Subset(seen, new HashSet<string> { "Wave 2/7", "Wave 7/7", "Boss_skeleton_twin_warrior", "Projectile_throwing_axe", "Summoned_skeleton_warrior", "Summoned_skull_red" });
-			Assert.All(seen.Where(n => Enum.IsDefined(typeof(Monster.TypeOfMonster), n)), n => Assert.InRange(Monster.GetMonsterTier((Monster.TypeOfMonster)Enum.Parse(typeof(Monster.TypeOfMonster), n)), -1, 10));
 			Assert.True(Player.Gold > 0 && combo >= 2);
 			Assert.True(Main.ObjectiveFrozenMonstersKilled > 0 && Main.ObjectivePyroblastMonstersKilled > 0 && Main.ObjectiveAcidcloudMonstersKilled > 0);
+		}
+
+		[Theory]
+		[InlineData(Spell.TypesOfSpell.Fireball, Upgrades.UpgradeType.Fire_damage)]
+		[InlineData(Spell.TypesOfSpell.Pyroblast, Upgrades.UpgradeType.Fire_damage)]
+		[InlineData(Spell.TypesOfSpell.Frostblast, Upgrades.UpgradeType.Freeze_damage)]
+		[InlineData(Spell.TypesOfSpell.Thunderstorm, Upgrades.UpgradeType.Lightning_damage)]
+		[InlineData(Spell.TypesOfSpell.Windflaw, Upgrades.UpgradeType.Air_damage)]
+		[InlineData(Spell.TypesOfSpell.Acidcloud, Upgrades.UpgradeType.Acid_damage)]
+		public void SpellDamageGrowsWithMagicDamageAndItsOwnElementsUpgrade(Spell.TypesOfSpell spell, Upgrades.UpgradeType element)
+		{
+			Start();
+			foreach (Upgrades.UpgradeType other in new[] { Upgrades.UpgradeType.Fire_damage, Upgrades.UpgradeType.Freeze_damage, Upgrades.UpgradeType.Lightning_damage, Upgrades.UpgradeType.Air_damage, Upgrades.UpgradeType.Acid_damage })
+			{
+				Save.UpgradeProgress[(int)other] = 1;
+			}
+			Save.UpgradeProgress[(int)Upgrades.UpgradeType.Magic_damage] = 2; // +50%
+			Save.UpgradeProgress[(int)element] = 3; // +30%
+			Assert.Equal(100 * 1.5f * 1.3f, Spell.DamageAfterUpgrades(100, Spell.ElementBySpell(spell)), 3);
+		}
+
+		[Fact]
+		public void ManaRegeneratesUpToItsUpgradedMaximumAndAPyroblastIsThrownOnlyOnFullMana()
+		{
+			PlayLevel(1, 1, Upgrades.UpgradeType.Fireball_cooldown);
+			Assert.Equal(80, Player.MaxMana, 3);
+			Player.Mana = 0;
+			Scene.Frames(6);
+			Assert.Equal(45, Player.Mana, 3); // 450 a second
+			Scene.Frames(6);
+			Assert.Equal(80, Player.Mana, 3);
+
+			Player.StartCastingSpell(Spell.TypesOfSpell.Pyroblast, false);
+			Player.Mana = 79;
+			Player.Throw_Spell();
+			Assert.Empty(Main.Spells);
+			Player.StartCastingSpell(Spell.TypesOfSpell.Pyroblast, false);
+			Player.Mana = 80;
+			Player.Throw_Spell();
+			Assert.Equal("Pyroblast", LastSpell());
+			Assert.Equal(0, Player.Mana, 3);
+		}
+
+		[Fact]
+		public void WallDamageTakesArmorThenHealthWithTheirBordersUntilTheWallFallsButNotInTheTutorial()
+		{
+			StartToStartScreen();
+			Scene.Tap(360, Tap);
+			Player.DamageWall(1000, 0);
+			Assert.Equal(1, Player.Health);
+
+			PlayLevel(1, 1, Upgrades.UpgradeType.Armor);
+			Player.DamageWall(15, 0);
+			Scene.Frames(5);
+			Assert.Equal(new[] { 5f, 100f, Main.ColorDamageBordersBlock.r }, new[] { Player.Armor, Player.Health, Borders().r });
+			Player.DamageWall(15, 0);
+			Scene.Frames(5);
+			Assert.Equal(new[] { 0f, 90f, Main.ColorDamageBordersBlood.r }, new[] { Player.Armor, Player.Health, Borders().r });
+			Assert.True(Shows("-15") && Shows(" 90/100"));
+			Player.DamageWall(90, 0);
+			Scene.Frames(1);
+			Assert.True(Shows("Defeat"));
+		}
+
+		[Theory]
+		[InlineData(4, 5, Monster.TypeOfMonster.None, Monster.TypeOfMonster.Skeleton_wizard_purple)]
+		[InlineData(5, 7, Monster.TypeOfMonster.Boss_skull, Monster.TypeOfMonster.None)]
+		[InlineData(10, 4, Monster.TypeOfMonster.None, Monster.TypeOfMonster.Skeleton_king)]
+		[InlineData(11, 7, Monster.TypeOfMonster.Boss_skeleton_twin_warrior, Monster.TypeOfMonster.None)]
+		public void ALevelHasItsWavesOfMonstersUpToItsTierThenOnBossLevelsItsBoss(int level, int waves, Monster.TypeOfMonster boss, Monster.TypeOfMonster newMonster)
+		{
+			Start();
+			Scene.Frames(1);
+			Main.GameState = Main.GameStates.Game;
+			Main.CurrentLevel = level;
+			Main.CurrentLevelFeatures = Balance.GetLevelFeaturesByLevelNumber(level);
+			LevelGeneration.GenerateLevel();
+			while (!LevelGeneration.LevelOver)
+			{
+				LevelGeneration.LevelWaveTime = 0;
+				LevelGeneration.WaitSpawnMonsters();
+			}
+			Assert.Equal(waves, Main.CurrentWaveNumber);
+			Assert.Equal(newMonster, MonsterClassification.MonsterByTier(Balance.ActualLevelNumber(level)));
+			List<Monster.TypeOfMonster> spawned = Main.SpawningMonsters.Select(m => m.MonsterType).ToList();
+			Assert.All(spawned.Where(m => m != boss), m => Assert.InRange(Monster.GetMonsterTier(m), 0, Balance.ActualLevelNumber(level)));
+			Assert.Equal(boss != Monster.TypeOfMonster.None, spawned.Last() == boss);
+		}
+
+		[Fact]
+		public void LevelFeaturesGiveTheirBonusesToTheLevelsMonstersAndTheMenusParadeIsPlain()
+		{
+			Start();
+			Scene.Frames(1);
+			Main.GameState = Main.GameStates.Game;
+			Main.CurrentLevel = 1; // monsters at 0.75 of their strength
+			Main.CurrentLevelFeatures = new List<Balance.LevelFeature> { Balance.LevelFeature.Increase_health, Balance.LevelFeature.Decrease_gold, Balance.LevelFeature.Immune_frost, Balance.LevelFeature.Health_regen };
+			LevelGeneration.GenerateLevel();
+			Assert.Equal(new[] { 1.5f, 0.6667f, 0.5f, 20f, 1f, 1f }, new[] { LevelGeneration.LevelFeatureBonusHealth, LevelGeneration.LevelFeatureBonusGold, LevelGeneration.LevelFeatureBonusImmuneFrost, LevelGeneration.LevelFeatureBonusHealthRegen, LevelGeneration.LevelFeatureBonusDamage, LevelGeneration.LevelFeatureBonusImmuneFire });
+			LevelGeneration.SpawnMonsterImmediately(Monster.TypeOfMonster.Skeleton_warrior, Vector2.zero);
+			Monster prefab = ((GameObject)Resources.Load("Monsters/Skeleton_warrior")).GetComponent<Monster>();
+			Assert.Equal(prefab.MaxHealth * 1.5f * 0.75f, Main.Monsters[0].GetComponent<Monster>().MaxHealth, 3);
+			Main.GameState = Main.GameStates.MainMenu;
+			LevelGeneration.GenerateLevel();
+			Assert.Equal(new[] { 1f, 1f, 1f, 0f }, new[] { LevelGeneration.LevelFeatureBonusHealth, LevelGeneration.LevelFeatureBonusGold, LevelGeneration.LevelFeatureBonusImmuneFrost, LevelGeneration.LevelFeatureBonusHealthRegen });
 		}
 	}
 }
