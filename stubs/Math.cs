@@ -236,6 +236,11 @@ namespace UnityEngine
 	{
 		private static System.Random _random = new System.Random();
 
+		public static int seed
+		{
+			set { _random = new System.Random(value); }
+		}
+
 		// Floats: min and max both included; ints: max excluded.
 		public static float Range(float min, float max)
 		{
