@@ -77,6 +77,10 @@ namespace WizardSwipe.Tests
 			Assert.Equal(3, PlayerPrefs.GetInt(Save.PlayerPrefsUnlockedLevels));
 			long gold = Player.Gold + 2 * Balance.GetObjectiveRewardByLevelNumber(1);
 			Assert.Equal(gold, Save.Gold);
+			UnityEngine.Advertisements.Advertisement.NextResult = UnityEngine.Advertisements.ShowResult.Skipped;
+			Scene.Press(Actions.WatchAdDoubleGold);
+			Assert.Equal(gold, Save.Gold);
+			UnityEngine.Advertisements.Advertisement.NextResult = UnityEngine.Advertisements.ShowResult.Finished;
 			Scene.Press(Actions.WatchAdDoubleGold);
 			Assert.Equal(2 * gold, Save.Gold);
 
@@ -91,7 +95,7 @@ namespace WizardSwipe.Tests
 		}
 
 		[Fact]
-		public void PauseStopsTheLevelTurnsSoundAndMusicOffAndItsDialogsRestartOrQuitTheLevel()
+		public void PauseStopsTheLevelTurnsSoundAndMusicOffAndItsDialogsRestartOrQuitTheLevelAndLeavingTheAppPausesIt()
 		{
 			StartInMenu(0, new[] { 4, 0 });
 			StartLevel(1);
@@ -121,6 +125,9 @@ namespace WizardSwipe.Tests
 			Assert.False(Main.GamePaused);
 			Assert.Equal(0, Main.CurrentWaveNumber);
 			Assert.Empty(Main.Monsters);
+			PlayerLoop.SendMessageToAll("OnApplicationFocus", false);
+			Assert.True(Main.GamePaused);
+			PlayerLoop.SendMessageToAll("OnApplicationFocus", true);
 
 			Scene.Press(Actions.PauseGame);
 			Scene.Press(Actions.QuitGame);
