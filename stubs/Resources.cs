@@ -24,7 +24,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		private const string ManifestName = "Prefabs.txt";
-		private static readonly string[] TextExtensions = { ".txt", ".csv", ".json", ".xml", ".bytes" };
 		internal static readonly Dictionary<string, Object> Loaded = new Dictionary<string, Object>();
 		private static Dictionary<string, List<string>> _manifest;
 
@@ -60,18 +59,15 @@ namespace UnityEngine
 
 		private static TextAsset LoadText(string path)
 		{
-			foreach (string extension in TextExtensions)
+			string file = Path.Combine(Folder, path + ".txt");
+			if (!File.Exists(file))
 			{
-				string file = Path.Combine(Folder, path + extension);
-				if (File.Exists(file))
-				{
-					TextAsset text = new TextAsset();
-					text.name = Path.GetFileName(path);
-					text.text = File.ReadAllText(file);
-					return text;
-				}
+				return null;
 			}
-			return null;
+			TextAsset text = new TextAsset();
+			text.name = Path.GetFileName(path);
+			text.text = File.ReadAllText(file);
+			return text;
 		}
 
 		private static GameObject BuildPrefab(string path)
