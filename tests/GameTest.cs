@@ -29,6 +29,13 @@ namespace WizardSwipe.Tests
 			Assert.Equal(Main.GameStates.StartScreen, Main.GameState);
 		}
 
+		// From the Levels tab: the level's window, then its start.
+		protected static void StartLevel(int level)
+		{
+			Scene.Press(GuiSprite.ButtonActions.SelectLevelOnMap, level.ToString());
+			Scene.Press(GuiSprite.ButtonActions.ChooseLevelYes);
+		}
+
 		protected static bool Shows(string text)
 		{
 			return Scene.Texts().Any(t => t.Contains(text));

@@ -28,8 +28,7 @@ namespace WizardSwipe.Tests
 				Upgrades.AddUpgradeProgress(upgrade, progress);
 			}
 			Scene.Tap(360, Tap);
-			Scene.Press(GuiSprite.ButtonActions.SelectLevelOnMap, level.ToString());
-			Scene.Press(GuiSprite.ButtonActions.ChooseLevelYes);
+			StartLevel(level);
 			Assert.Equal(level, Main.CurrentLevel);
 		}
 

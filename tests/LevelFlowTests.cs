@@ -26,12 +26,6 @@ namespace WizardSwipe.Tests
 			Scene.Frames(30);
 		}
 
-		private static void StartLevel(int level)
-		{
-			Scene.Press(Actions.SelectLevelOnMap, level.ToString());
-			Scene.Press(Actions.ChooseLevelYes);
-		}
-
 		// Seconds pass until the level ends: every monster on the field killed each second, or left to walk to the wall.
 		private static void PlayUntilLevelEnds(bool killMonsters)
 		{

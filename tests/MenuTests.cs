@@ -27,13 +27,6 @@ namespace WizardSwipe.Tests
 			Scene.Press(action, argument);
 		}
 
-		private static void StartLevelOne()
-		{
-			Press(Action.TabLevels);
-			Press(Action.SelectLevelOnMap, "1");
-			Press(Action.ChooseLevelYes);
-		}
-
 		private static AudioSource[] MusicSources()
 		{
 			return Main.MusicObject.GetComponentsInChildren<AudioSource>();
@@ -176,7 +169,8 @@ namespace WizardSwipe.Tests
 			Press(Action.MusicOnOff);
 			Assert.All(MusicSources(), s => Assert.Equal(0, s.volume));
 
-			StartLevelOne();
+			Press(Action.TabLevels);
+			StartLevel(1);
 			AudioSource playing = MusicSources().Single(s => s.isPlaying);
 			Assert.Equal("Battle_start", playing.clip.name);
 			Assert.Equal(0, playing.volume);
@@ -194,7 +188,8 @@ namespace WizardSwipe.Tests
 			Save.UpgradeProgress[(int)Upgrade.Fireball_cooldown] = 1;
 			Save.UpgradeProgress[(int)Upgrade.Armor] = 1;
 			Save.UpgradeProgress[(int)Upgrade.Windflaw_charges] = 1;
-			StartLevelOne();
+			Press(Action.TabLevels);
+			StartLevel(1);
 			Assert.Equal(new[] { 120f, 80, 20 }, new[] { Player.MaxHealth, Player.MaxMana, Player.Armor });
 			Assert.Equal(new[] { 1, 1, 0 }, new[] { UltimateSpells.MaxCharges(Spell.TypesOfSpell.Frostblast), UltimateSpells.MaxCharges(Spell.TypesOfSpell.Windflaw), UltimateSpells.MaxCharges(Spell.TypesOfSpell.Acidcloud) });
 		}

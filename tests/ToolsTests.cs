@@ -18,12 +18,6 @@ namespace WizardSwipe.Tests
 			Scene.Tap(200, 300);
 		}
 
-		private static void StartLevel(int level)
-		{
-			Scene.Press(GuiSprite.ButtonActions.SelectLevelOnMap, level.ToString());
-			Scene.Press(GuiSprite.ButtonActions.ChooseLevelYes);
-		}
-
 		// Waits, as the player does, until the wall falls and the level's results show (at most 100 s).
 		private static void WaitForTheLevelEnd()
 		{
