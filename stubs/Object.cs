@@ -178,11 +178,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool CompareTag(string otherTag)
-		{
-			return tag == otherTag;
-		}
-
 		// Awake (once) and OnEnable for every behaviour of an object that has just become active in the scene.
 		internal void Activate()
 		{
@@ -376,20 +371,9 @@ namespace UnityEngine
 			set { Owner.name = value; }
 		}
 
-		public string tag
-		{
-			get { return Owner.tag; }
-			set { Owner.tag = value; }
-		}
-
 		public T GetComponent<T>()
 		{
 			return Owner.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return Owner.GetComponent(type);
 		}
 
 		public T[] GetComponents<T>()
@@ -400,11 +384,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>()
 		{
 			return Owner.GetComponentsInChildren<T>();
-		}
-
-		public bool CompareTag(string otherTag)
-		{
-			return Owner.tag == otherTag;
 		}
 
 		// As Unity's Instantiate: a new component whose serialized fields are copied from this one (the engine's

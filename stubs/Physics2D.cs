@@ -30,7 +30,6 @@ namespace UnityEngine
 	public abstract class Collider2D : Behaviour
 	{
 		public Vector2 offset;
-		public bool isTrigger = true;
 
 		internal Vector2 Center
 		{

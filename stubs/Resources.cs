@@ -25,6 +25,7 @@ namespace UnityEngine
 	{
 		private const string ManifestName = "Prefabs.txt";
 		internal static readonly Dictionary<string, Object> Loaded = new Dictionary<string, Object>();
+		private static readonly Dictionary<string, Type> Types = new Dictionary<string, Type>();
 		private static Dictionary<string, List<string>> _manifest;
 
 		public static string Folder = Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");
@@ -130,11 +131,9 @@ namespace UnityEngine
 			{
 				foreach (string line in defaults)
 				{
-					int dot = line.IndexOf('.');
-					int equals = line.IndexOf('=');
-					if (FindType(line.Substring(0, dot).Trim()).IsInstanceOfType(component))
+					if (SettingType(line).IsInstanceOfType(component))
 					{
-						SetMember(component, line.Substring(dot + 1, equals - dot - 1).Trim(), line.Substring(equals + 1).Trim());
+						SetMember(component, line);
 					}
 				}
 			}
@@ -159,9 +158,6 @@ namespace UnityEngine
 					case "layer":
 						target.layer = int.Parse(value, CultureInfo.InvariantCulture);
 						break;
-					case "tag":
-						target.tag = value;
-						break;
 					case "active":
 						target.SetActive(bool.Parse(value));
 						break;
@@ -170,19 +166,29 @@ namespace UnityEngine
 				}
 				return;
 			}
-			Type type = FindType(name.Substring(0, dot));
-			Component[] components = target.components.FindAll(type.IsInstanceOfType).ToArray();
-			SetMember(components[components.Length - 1], name.Substring(dot + 1), value);
+			SetMember(target.components.FindLast(SettingType(line).IsInstanceOfType), line);
+		}
+
+		// The component type of a "Component.Field = value" line.
+		private static Type SettingType(string line)
+		{
+			return FindType(line.Substring(0, line.IndexOf('.')).Trim());
 		}
 
 		private static Type FindType(string name)
 		{
+			Type found;
+			if (Types.TryGetValue(name, out found))
+			{
+				return found;
+			}
 			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				foreach (Type type in assembly.GetTypes())
 				{
 					if ((type.Name == name || type.FullName == name) && typeof(Component).IsAssignableFrom(type))
 					{
+						Types[name] = type;
 						return type;
 					}
 				}
@@ -190,8 +196,12 @@ namespace UnityEngine
 			throw new FormatException("Prefab manifest: no component type '" + name + "'");
 		}
 
-		private static void SetMember(Component component, string memberName, string value)
+		private static void SetMember(Component component, string line)
 		{
+			int dot = line.IndexOf('.');
+			int equals = line.IndexOf('=');
+			string memberName = line.Substring(dot + 1, equals - dot - 1).Trim();
+			string value = line.Substring(equals + 1).Trim();
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			for (Type type = component.GetType(); type != null; type = type.BaseType)
 			{
