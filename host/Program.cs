@@ -8,7 +8,7 @@ namespace WizardSwipe.Host
 {
 	public static class Program
 	{
-		private const string Help = "commands: frames N | tap X Y | swipe X1 Y1 X2 Y2 [N] | hold X Y N | key NAME | wheel D | press ACTION [ARG] | show | quit";
+		private const string Help = "commands: frames N | tap X Y | swipe X1 Y1 X2 Y2 [N] | hold X Y N | key NAME | wheel D | press ACTION [ARG] | leave | show | quit";
 
 		public static int Main(string[] args)
 		{
@@ -69,7 +69,13 @@ namespace WizardSwipe.Host
 					Scene.Wheel(float.Parse(words[1], CultureInfo.InvariantCulture));
 					break;
 				case "press":
-					Scene.Press((GuiSprite.ButtonActions)Enum.Parse(typeof(GuiSprite.ButtonActions), words[1], true), words.Length > 2 ? words[2] : null);
+					if (!Scene.Press((GuiSprite.ButtonActions)Enum.Parse(typeof(GuiSprite.ButtonActions), words[1], true), words.Length > 2 ? words[2] : null))
+					{
+						Console.WriteLine("no " + words[1] + " button" + (words.Length > 2 ? " " + words[2] : "") + " on screen");
+					}
+					break;
+				case "leave":
+					Scene.Leave();
 					break;
 				case "show":
 					Console.Write(Scene.Show());

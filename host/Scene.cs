@@ -142,12 +142,13 @@ namespace WizardSwipe.Host
 			Frames(1);
 		}
 
-		// Taps a button carrying this action (and level number or upgrade), through Main's own tap handling.
-		// It stands in for the prefab's button, whose place on screen is art that isn't here: it copies the
-		// values of the scene's button of that action where there is one (blocked, selected, requirement).
+		// Taps the button that the scene shows carrying this action (and level number or upgrade), through Main's own
+		// tap handling: false, and nothing happens, where no such button is shown. It stands in for a tap on the
+		// button's place on screen, which is art that isn't here: a copy of the button (its action, values and
+		// state: blocked, selected) is tapped in the middle of the screen.
 		// A spell panel button is pressed at the bottom of the screen and its spell dragged straight up at
 		// column X (the argument; the middle if none), as a player throws it from the panel.
-		public static void Press(GuiSprite.ButtonActions action, string argument = null)
+		public static bool Press(GuiSprite.ButtonActions action, string argument = null)
 		{
 			bool spellPanel = action >= GuiSprite.ButtonActions.SpellFrostblast && action <= GuiSprite.ButtonActions.SpellAcidcloud;
 			float x = Screen.width * 0.5f;
@@ -158,29 +159,19 @@ namespace WizardSwipe.Host
 			}
 			GuiSprite real = Main.GuiButtons.Where(b => b != null).Select(b => b.GetComponent<GuiSprite>())
 				.FirstOrDefault(b => b.ButtonAction == action && b.gameObject.activeInHierarchy && Matches(b, argument));
+			if (real == null)
+			{
+				return false;
+			}
 			GameObject button = new GameObject("Press_" + action);
 			GuiSprite sprite = button.AddComponent<GuiSprite>();
 			sprite.ButtonAction = action;
-			if (real != null)
-			{
-				sprite.IntVariable = real.IntVariable;
-				sprite.Upgrade = real.Upgrade;
-				sprite.UpgradeRequired = real.UpgradeRequired;
-				sprite.ButtonBlocked = real.ButtonBlocked;
-				sprite.TabSelected = real.TabSelected;
-			}
-			else if (argument != null)
-			{
-				int number;
-				if (int.TryParse(argument, out number))
-				{
-					sprite.IntVariable = number;
-				}
-				else
-				{
-					sprite.Upgrade = (Upgrades.UpgradeType)Enum.Parse(typeof(Upgrades.UpgradeType), argument, true);
-				}
-			}
+			sprite.IntVariable = real.IntVariable;
+			sprite.Upgrade = real.Upgrade;
+			sprite.UpgradeRequired = real.UpgradeRequired;
+			sprite.ButtonBlocked = real.ButtonBlocked;
+			sprite.TabSelected = real.TabSelected;
+			sprite.PressOnTap = real.PressOnTap;
 			sprite.ColliderXByWidth = 0.5f;
 			sprite.ColliderYByHeight = 0.5f;
 			sprite.ColliderXSizeByWidth = 1;
@@ -188,7 +179,6 @@ namespace WizardSwipe.Host
 			Main.GuiButtons.Insert(0, button);
 			if (spellPanel)
 			{
-				sprite.PressOnTap = true;
 				Touch(new Vector2(x, Screen.height * 0.1f), new Vector2(x, Screen.height * 0.7f), SwipeFrames, 0);
 			}
 			else
@@ -196,15 +186,20 @@ namespace WizardSwipe.Host
 				Tap(Screen.width * 0.5f, Screen.height * 0.5f);
 			}
 			Main.GuiButtons.Remove(button);
-			if (real != null)
-			{
-				// what the press started on the button (a coroutine) lives as long as the scene's button
-				button.transform.SetParent(real.transform, false);
-			}
-			else
-			{
-				UnityEngine.Object.Destroy(button);
-			}
+			// what the press started on the button (a coroutine) lives as long as the scene's button
+			button.transform.SetParent(real.transform, false);
+			Frames(1);
+			return true;
+		}
+
+		// The device's messages when the player leaves the app and comes back to it.
+		public static void Leave()
+		{
+			PlayerLoop.SendMessageToAll("OnApplicationPause", true);
+			PlayerLoop.SendMessageToAll("OnApplicationFocus", false);
+			Frames(1);
+			PlayerLoop.SendMessageToAll("OnApplicationFocus", true);
+			PlayerLoop.SendMessageToAll("OnApplicationPause", false);
 			Frames(1);
 		}
 

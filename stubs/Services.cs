@@ -1,7 +1,8 @@
 // Stand-ins for Unity's services. Purchasing: the store hands the listener a controller with the configured
-// products; a purchase answers unpaid (OnPurchaseFailed) unless a test's own call to PayForTests has set it
-// to pay; restoring finds nothing. Advertisements: an ad is always ready and reports ShowResult (Finished
-// unless a test sets another) to its callback. Analytics: events are recorded and printed, never sent.
+// products, each priced from the store's own catalogue; a purchase answers unpaid (OnPurchaseFailed) unless
+// a test's own call to PayForTests has set it to pay; restoring finds nothing. Advertisements: an ad is always
+// ready and reports ShowResult (Finished unless a test sets another) to its callback. Analytics: events are
+// recorded and printed, never sent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -165,8 +166,15 @@ namespace UnityEngine.Purchasing
 
 		public static readonly List<string> Purchases = new List<string>();
 
-		// The store's price of each product id; the stand-in knows none until a test gives them.
-		public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
+		// The store's catalogue: the price it answers for each of the game's products.
+		private static readonly Dictionary<string, string> Catalogue = new Dictionary<string, string>
+		{
+			{ "gold1", "$0.99" }, { "gold2", "$1.99" }, { "gold5", "$4.99" }, { "gold10", "$9.99" },
+			{ "gold25", "$24.99" }, { "gold50", "$49.99" }, { "gold100", "$99.99" }
+		};
+
+		// The store's price of each product id: the catalogue's, unless a test sets its own.
+		public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>(Catalogue);
 
 		// A test's own call: the next purchases are paid.
 		public static void PayForTests(bool pays)
@@ -179,6 +187,10 @@ namespace UnityEngine.Purchasing
 			_paysForTests = false;
 			Purchases.Clear();
 			Prices.Clear();
+			foreach (KeyValuePair<string, string> price in Catalogue)
+			{
+				Prices.Add(price.Key, price.Value);
+			}
 		}
 
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)

@@ -122,6 +122,11 @@ namespace WizardSwipe.Tests
 			Assert.Empty(Main.Spells.Except(before));
 			Scene.Frames(9 * 60);
 			Assert.Equal("1", Charges("Frostblast"));
+
+			Scene.Swipe(360, ZoneY, 700, ZoneY + 60); // thrown sideways: it leaves the game past the screen's edge
+			GameObject sideways = Main.Spells.Last();
+			Scene.Frames(60);
+			Assert.DoesNotContain(sideways, Main.Spells);
 		}
 
 		[Fact]

@@ -57,11 +57,18 @@ namespace WizardSwipe.Tests
 		public void ALevelIsLostWhenTheWallFallsAndWonWithStarsGoldAndTheNextLevelSaved()
 		{
 			StartInMenu(0, new[] { 4, 0 });
+			Assert.False(Scene.Press(Actions.SelectLevelOnMap, "3") || Scene.Press(Actions.SelectLevelOnMap, "-1")); // locked, and no wall here
 			StartLevel(1);
+			Player.Health = 1; // the first blow brings the wall down: the wave walks on
 			PlayUntilLevelEnds(false);
 			Assert.True(Shows("Defeat"));
 			Assert.Equal(0, Player.Health);
 			Assert.Equal(2, Save.UnlockedLevels);
+			for (int i = 0; i < 60 && Main.Monsters.Count > 0; i++)
+			{
+				Scene.Frames(60);
+			}
+			Assert.Empty(Main.Monsters); // the survivors walked on past the fallen wall and out below the screen
 
 			Scene.Press(Actions.RetryLevel);
 			PlayUntilLevelEnds(true);
@@ -71,6 +78,7 @@ namespace WizardSwipe.Tests
 			Assert.Equal(3, PlayerPrefs.GetInt(Save.PlayerPrefsUnlockedLevels));
 			long gold = Player.Gold + 2 * Balance.GetObjectiveRewardByLevelNumber(1);
 			Assert.Equal(gold, Save.Gold);
+			Assert.True(Shows("+" + Localization.GetSeparatedNumberLong(gold)));
 			UnityEngine.Advertisements.Advertisement.NextResult = UnityEngine.Advertisements.ShowResult.Skipped;
 			Scene.Press(Actions.WatchAdDoubleGold);
 			Assert.Equal(gold, Save.Gold);
@@ -82,6 +90,7 @@ namespace WizardSwipe.Tests
 			Assert.Equal(Main.MainMenuTabs.Levels, Main.MainMenuTab);
 			Assert.Equal("level_on_map_ground_complete_0", MapCells()[2]);
 			StartLevel(2);
+			Assert.False(Scene.Press(Actions.OpenUpgrades)); // the complete-level window's button shows when the level ends
 			PlayUntilLevelEnds(false);
 			Scene.Press(Actions.OpenUpgrades);
 			Assert.Equal(Main.GameStates.MainMenu, Main.GameState);
@@ -119,11 +128,10 @@ namespace WizardSwipe.Tests
 			Assert.False(Main.GamePaused);
 			Assert.Equal(0, Main.CurrentWaveNumber);
 			Assert.Empty(Main.Monsters);
-			PlayerLoop.SendMessageToAll("OnApplicationFocus", false);
+			Scene.Leave();
 			Assert.True(Main.GamePaused);
-			PlayerLoop.SendMessageToAll("OnApplicationFocus", true);
+			Assert.False(Scene.Press(Actions.PauseGame)); // hidden while paused
 
-			Scene.Press(Actions.PauseGame);
 			Scene.Press(Actions.QuitGame);
 			Scene.Press(Actions.DialogQuitGameYes);
 			Assert.Equal(Main.GameStates.MainMenu, Main.GameState);

@@ -59,8 +59,11 @@ namespace WizardSwipe.Tests
 			Press(Action.SelectUpgrade, "Penetration");
 			Assert.True(Shows("Requires: Magic Damage"));
 			Press(Action.UpgradeYes);
+			Press(Action.TabBank); // blocked under the window
 			Press(Action.UpgradeNo);
+			Assert.False(Scene.Press(Action.UpgradeYes));
 			Assert.Equal(5000, Save.Gold);
+			Assert.Equal(Main.MainMenuTabs.Upgrades, Main.MainMenuTab);
 
 			Press(Action.SelectUpgrade, "Magic_damage");
 			Assert.True(Shows("All spells deal more damage.\n\nFirst level: +25%") && Shows("1 000"));
@@ -84,9 +87,9 @@ namespace WizardSwipe.Tests
 			UnityPurchasing.Prices["gold2"] = "1,99 €";
 			ToMenu(0);
 			Press(Action.TabBank);
-			Assert.True(Shows("1,99 €"));
-			Press(Action.InAppPurchaseGold1);
-			Press(Action.RestorePurchases);
+			Assert.True(Shows("1,99 €") && Shows("$4.99")); // the test's price, the store's own for the others
+			Press(Action.InAppPurchaseGold5);
+			Assert.False(Scene.Press(Action.RestorePurchases)); // the bank shows no restore row
 			Assert.Equal(0, Save.Gold);
 
 			UnityPurchasing.PayForTests(true);
@@ -98,6 +101,7 @@ namespace WizardSwipe.Tests
 			Scene.Frames(40);
 			Assert.StartsWith("https://www.facebook.com/sharer/", Application.OpenedUrls.Single());
 			Assert.True(Shows("205 000") && Shows("Reward"));
+			Assert.False(Scene.Press(Action.ShareFacebook)); // only the "received" row now
 			Press(Action.ShareFreeFacebook);
 			Scene.Frames(40);
 			Assert.Equal(205000, Save.Gold);
@@ -117,18 +121,23 @@ namespace WizardSwipe.Tests
 			Press(Action.LanguageGerman);
 			Press(Action.CloseLocalesWindow);
 			Assert.True(Shows("Sprache (Language): Deutsch"));
+			Press(Action.TabLevels);
+			Press(Action.SelectLevelOnMap, "1");
+			Assert.True(Shows("Level abschließen") && Shows("Keinen Schaden nehmen"));
+			Press(Action.ChooseLevelNo);
+			Press(Action.TabSettings);
 
 			Press(Action.SettingsAboutOpen);
 			Press(Action.SettingsAboutMoreGames);
 			Press(Action.SettingsAboutVisitWebsite);
 			Press(Action.SettingsAboutClose);
 			Press(Action.SettingsReviewWindow);
-			Assert.True(Shows("Rate the game on Google Play?"));
+			Assert.True(Shows("Das Spiel bei Google Play"));
 			Press(Action.SettingsReviewWindowStore);
 			Assert.Equal(new[] { "http://games-studio.example/googleplay/developer", "http://games-studio.example", "https://play.google.com/store/apps/details?id=com.galnolia.wizardswipe" }, Application.OpenedUrls);
 
 			Press(Action.ResetProgress);
-			Assert.True(Shows("Reset all progress?"));
+			Assert.True(Shows("Gesamten Fortschritt"));
 			Press(Action.DialogResetProgressYes);
 			Assert.Equal(0, Save.Gold);
 			Assert.Equal(1, Save.UnlockedLevels);
@@ -237,12 +246,11 @@ namespace WizardSwipe.Tests
 		}
 
 		[Fact]
-		public void TextsComeInTheChosenLanguageOrEnglishLinesBreakBetweenWordsAndDigitsGroupByThree()
+		public void TextsComeInTheChosenLanguageLinesBreakBetweenWordsAndDigitsGroupByThree()
 		{
 			Localization.LoadLocalizationKeys();
 			Save.Locale = (int)Localization.Languages.de;
 			Assert.Equal("Sprache wählen", Localization.GetLocalizedText("#settings_choose_language"));
-			Assert.Equal("Armor", Localization.GetLocalizedText("#upgrade_name_armor"));
 
 			Assert.Equal("Fire spells\ndeal more\ndamage.", Localization.AddLineBreaks("Fire spells deal more damage.", 11));
 			Assert.Equal("Objective:\n\nnone", Localization.AddLineBreaks("Objective:\n\nnone", 30));

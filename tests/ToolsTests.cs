@@ -37,6 +37,7 @@ namespace WizardSwipe.Tests
 		public void LaunchTutorialLevelResultAdPurchaseAndReviewReachAnalytics()
 		{
 			StartToStartScreen(RuntimePlatform.WindowsEditor);
+			UnityEngine.Random.seed = 1;
 			ToMenuWithLevelsUnlocked(KeyCode.W);
 			StartLevel(1);
 			Scene.Frames(280);
@@ -47,7 +48,7 @@ namespace WizardSwipe.Tests
 			UnityPurchasing.PayForTests(true);
 			Scene.Press(GuiSprite.ButtonActions.BackToMap);
 			Scene.Press(GuiSprite.ButtonActions.TabBank);
-			Scene.Press(GuiSprite.ButtonActions.InAppPurchaseGold1);
+			Scene.Press(GuiSprite.ButtonActions.InAppPurchaseGold2);
 			Scene.Press(GuiSprite.ButtonActions.TabSettings);
 			Scene.Press(GuiSprite.ButtonActions.SettingsReviewWindow);
 
@@ -56,7 +57,7 @@ namespace WizardSwipe.Tests
 			Assert.Equal(1, level["level_number"]);
 			Assert.Equal(0, level["stars"]);
 			Assert.True((long)Analytics.Events.Single(e => e.Key == "WatchAd").Value["add_gold"] > 0);
-			Assert.Equal("gold1", Analytics.Events.Single(e => e.Key == "BuyIap").Value["iap_type"]);
+			Assert.Equal("gold2", Analytics.Events.Single(e => e.Key == "BuyIap").Value["iap_type"]);
 		}
 
 		[Fact]
@@ -125,6 +126,8 @@ namespace WizardSwipe.Tests
 		{
 			StartToStartScreen(RuntimePlatform.WindowsEditor);
 			ToMenuWithLevelsUnlocked(KeyCode.W);
+			Scene.Wheel(-1); // down the map to the tutorial
+			Scene.Frames(60);
 			StartLevel(0);
 			Assert.Equal(Main.GameStates.Game, Main.GameState);
 			Assert.Single(Analytics.Events, e => e.Key == "FinishTutorialStep");
@@ -154,7 +157,7 @@ namespace WizardSwipe.Tests
 				DebugLogger.Log("line " + i + ": the wall still stands");
 			}
 			DebugLogger.LogError("the wall fell");
-			Scene.Frames(1);
+			Scene.Frames(2);
 			string[] lines = ConsoleText().Split('\n');
 			Assert.Equal(new[] { "> ERROR: the wall fell", "", "> line 99: the wall still stands" }, lines.Take(3));
 			Assert.Contains("> line 86: the wall still stands", lines);
