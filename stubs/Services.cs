@@ -153,7 +153,7 @@ namespace UnityEngine.Purchasing
 			product.definition = definition;
 			product.metadata = new ProductMetadata();
 			string price;
-			product.metadata.localizedPriceString = UnityPurchasing.Prices.TryGetValue(id, out price) ? price : "";
+			product.metadata.localizedPriceString = UnityPurchasing.Prices.TryGetValue(id, out price) || UnityPurchasing.Catalogue.TryGetValue(id, out price) ? price : "";
 			product.availableToPurchase = true;
 			Products.Add(product);
 			return this;
@@ -167,14 +167,14 @@ namespace UnityEngine.Purchasing
 		public static readonly List<string> Purchases = new List<string>();
 
 		// The store's catalogue: the price it answers for each of the game's products.
-		private static readonly Dictionary<string, string> Catalogue = new Dictionary<string, string>
+		internal static readonly Dictionary<string, string> Catalogue = new Dictionary<string, string>
 		{
 			{ "gold1", "$0.99" }, { "gold2", "$1.99" }, { "gold5", "$4.99" }, { "gold10", "$9.99" },
 			{ "gold25", "$24.99" }, { "gold50", "$49.99" }, { "gold100", "$99.99" }
 		};
 
-		// The store's price of each product id: the catalogue's, unless a test sets its own.
-		public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>(Catalogue);
+		// A test's own price of a product id, in place of the catalogue's.
+		public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
 
 		// A test's own call: the next purchases are paid.
 		public static void PayForTests(bool pays)
@@ -187,10 +187,6 @@ namespace UnityEngine.Purchasing
 			_paysForTests = false;
 			Purchases.Clear();
 			Prices.Clear();
-			foreach (KeyValuePair<string, string> price in Catalogue)
-			{
-				Prices.Add(price.Key, price.Value);
-			}
 		}
 
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
