@@ -116,6 +116,9 @@ namespace WizardSwipe.Tests
 			Scene.Press(Actions.ContinueGame);
 			Scene.Frames(60);
 			Assert.NotEqual(walking, Main.Monsters[0].transform.position);
+			Scene.Key(KeyCode.Escape);
+			Scene.Key(KeyCode.Escape); // paused and going on again on following frames
+			Assert.False(Main.GamePaused);
 
 			Scene.Press(Actions.PauseGame);
 			Scene.Press(Actions.RestartGame);
