@@ -176,19 +176,15 @@ namespace WizardSwipe.Tests
 			StartToStartScreen(RuntimePlatform.WindowsEditor);
 			ToMenuWithLevelsUnlocked(KeyCode.W);
 			Scene.Key(KeyCode.C);
+			StartLevel(1); // the console's buttons outlive the screen change
 			GameObject console = GameObject.Find("Debug_Console(Clone)");
-			// the prefab gives the window a DebugConsoleCap button; here it covers the lower left of the screen
-			GuiSprite cap = console.transform.Find("Window/Cap").GetComponent<GuiSprite>();
-			cap.ButtonAction = GuiSprite.ButtonActions.DebugConsoleCap;
-			cap.ColliderXSizeByWidth = 1;
-			cap.ColliderYSizeByHeight = 1;
-			cap.RememberAsButton();
 
-			Scene.Touch(new Vector2(100, 100), new Vector2(280, 460), 8, 0);
+			// the cap is a strip along the top of the screen
+			Scene.Swipe(100, 1260, 280, 900);
 			Scene.Tap(600, 1000);
 			GuiSpriteParent place = console.GetComponent<GuiSpriteParent>();
 			Assert.Equal(0.25f, place.XByWidth, 3);
-			Assert.Equal(0.5f, place.YByWidth, 3);
+			Assert.Equal(-0.5f, place.YByWidth, 3);
 		}
 
 		[Fact]
