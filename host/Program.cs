@@ -38,7 +38,7 @@ namespace WizardSwipe.Host
 						break;
 					}
 				}
-				catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+				catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentException || e is IndexOutOfRangeException)
 				{
 					Console.WriteLine("? " + e.Message + "\n" + Help);
 				}

@@ -18,7 +18,7 @@ namespace WizardSwipe.Tests
 		private void PlayLevel(int level, int progress, params Upgrades.UpgradeType[] bought)
 		{
 			StartToStartScreen();
-			UnityEngine.Random.seed = level;
+			UnityEngine.Random.seed = level + 1;
 			while (Save.UnlockedLevels <= level)
 			{
 				Save.OpenNewLevel();

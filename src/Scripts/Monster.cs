@@ -1416,7 +1416,7 @@ namespace Assets.Scripts
 						}
 						
 						float windStartedAffectY = 1f;
-						float monsterOnScreenY = Camera.main.WorldToScreenPoint(other.transform.position).y / Screen.height;
+						float monsterOnScreenY = Camera.main.WorldToScreenPoint(_transform.position).y / Screen.height;
 						float top = Camera.main.WorldToScreenPoint(Main.PlayerFort.transform.FindChild("Wall").position).y / Screen.height;
 						pushingKoef = 1f - (monsterOnScreenY - top) / (windStartedAffectY - top);
 

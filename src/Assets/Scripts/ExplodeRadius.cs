@@ -53,7 +53,7 @@ namespace Assets.Scripts
 
                 if (Mathf.Abs(_targetSoundVolume - _currentSoundVolume) >= 0.01f)
                 {
-                    _currentSoundVolume += Mathf.Sign(_targetSoundVolume - _currentSoundVolume)*SoundVolumeGrowSpeed*Time.deltaTime;
+                    _currentSoundVolume += Mathf.Clamp(_targetSoundVolume - _currentSoundVolume, -SoundVolumeGrowSpeed*Time.deltaTime, SoundVolumeGrowSpeed*Time.deltaTime);
                     soundChanged = true;
                 }
                 else if (_currentSoundVolume != _targetSoundVolume)

@@ -407,7 +407,7 @@ namespace Assets.Scripts
 					Player.Throw_Spell();
 				}
 				
-				if (!Player.UltimateIsBeingCasted && Player.UltimateCastingTimeLeft > 0f)
+				if (Player.SpellIsBeingCasted && !Player.UltimateIsBeingCasted && Player.UltimateCastingTimeLeft > 0f)
 				{ //cast fireball when time is out
 
 					//no ultimates in first level practice

@@ -239,6 +239,10 @@ namespace Assets.Scripts
                         SetState(BossStates.BossSkeletonTwinWarriorBattlecry);
                     }
                 }
+                else
+                {
+                    TimeChangeState = 0f;
+                }
             }
             else if (CurrentBossState == BossStates.BossSkeletonTwinWarriorBurst)
             {
