@@ -136,7 +136,7 @@ namespace Assets.Scripts
 			Objective[] objectives = new Objective[3];
 			if (levelNumber != 0)
 			{
-				int levelOffset = (int)(levelNumber % 6);
+				int levelOffset = levelNumber % 6;
 				if (levelOffset == 1)
 				{
 					objectives[0] = Objective.Complete_level;
@@ -460,7 +460,7 @@ namespace Assets.Scripts
 
 			while (i < Balance.UpgradeCostPerLevel)
 			{
-				degreeOfLevel = (int)((int)(actualLevelNumber / stepSize) + tmpShiftStepSize) % doesStepListCount;
+				degreeOfLevel = (actualLevelNumber / stepSize + tmpShiftStepSize) % doesStepListCount;
 				if (good)
 				{
 					switch (degreeOfLevel)
@@ -642,7 +642,7 @@ namespace Assets.Scripts
 
 		public static Monster.TypeOfMonster BossOfLevel (int levelNumber) 
 		{
-			int index = (int)(levelNumber / 6) % 3;
+			int index = levelNumber / 6 % 3;
 
 			if (index == 0)
 			{

@@ -459,8 +459,7 @@ namespace Assets.Scripts
 
         public void Kill()
         {
-            var type = monsterType;
-            switch(type)
+            switch(monsterType)
             {
                 case Monster.TypeOfMonster.Boss_skeleton_twin_warrior:
                     {

@@ -248,8 +248,7 @@ namespace Assets.Scripts
             {
                 actShift += 6;
             }
-            var number = scrollingLevelNumber - dif + actShift;
-            return number;
+            return scrollingLevelNumber - dif + actShift;
         }
 
         private float GetY()
@@ -293,8 +292,7 @@ namespace Assets.Scripts
 
         private static int GetScrollingLevelNumber()
         {
-            var number = (int)(Main.GuiLevelMap.GetComponent<GuiScroll>().ScrollingPosition.y / 0.29f);
-            return number;
+            return (int)(Main.GuiLevelMap.GetComponent<GuiScroll>().ScrollingPosition.y / 0.29f);
         }
     }
 }

@@ -1254,12 +1254,11 @@ namespace Assets.Scripts
 		private static bool CheckForButtonsPressed(bool onRelease)
 		{
 			bool buttonPressed = false;
-			bool releaseAction = onRelease;
 			if (!ScrollingNow || (ScrollingNow && !ButtonsScrollLocked)) // если прокручивание еще не дошло до границы, то проверяем на нажатия на кнопки, если дошло - игнорим
 			{
 				for (int i = 0; i < GuiButtons.Count; i++)
 				{
-					if (GuiButtons[i].GetComponent<GuiSprite>().CheckForPressed(releaseAction))
+					if (GuiButtons[i].GetComponent<GuiSprite>().CheckForPressed(onRelease))
 					{
 						buttonPressed = true;
 						break;

@@ -481,7 +481,7 @@ namespace Assets.Scripts
 			
 		private void WalkingDirectionChange()
 		{
-			if (_spawningTimeLeft == 0 && !((Rigidbody2D) _transform.GetComponent<Rigidbody2D>()).isKinematic && !_paralyzed)
+			if (_spawningTimeLeft == 0 && !_transform.GetComponent<Rigidbody2D>().isKinematic && !_paralyzed)
 			{
 				if (WalkingType == TypeOfWalking.Zigzag)
 				{

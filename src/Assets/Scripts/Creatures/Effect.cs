@@ -1039,11 +1039,11 @@ namespace Assets.Scripts
 
                     if (randomizedRotation)
                     {
-                        effect.transform.Rotate(0f, 0f, (float)UnityEngine.Random.Range(0, 360));
+                        effect.transform.Rotate(0f, 0f, UnityEngine.Random.Range(0, 360));
                     }
                     if (right_angle_rotation)
                     {
-                        effect.transform.Rotate(0f, 0f, (float)UnityEngine.Random.Range(0, 4) * 90f);
+                        effect.transform.Rotate(0f, 0f, UnityEngine.Random.Range(0, 4) * 90f);
                     }
 
                     // !!! Активация объекта только после задания всех параметров !!!
@@ -1091,11 +1091,11 @@ namespace Assets.Scripts
 
                 if (randomizedRotation)
                 {
-                    effect.transform.Rotate(0f, 0f, (float)UnityEngine.Random.Range(0, 360));
+                    effect.transform.Rotate(0f, 0f, UnityEngine.Random.Range(0, 360));
                 }
                 if (right_angle_rotation)
                 {
-                    effect.transform.Rotate(0f, 0f, (float)UnityEngine.Random.Range(0, 4) * 90f);
+                    effect.transform.Rotate(0f, 0f, UnityEngine.Random.Range(0, 4) * 90f);
                 }
             }
         }
