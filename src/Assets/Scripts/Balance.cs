@@ -458,7 +458,7 @@ namespace Assets.Scripts
 
 			int tmpShiftStepSize = stepShift;
 
-			while (i < Balance.UpgradeCostPerLevel)
+			while (i < 1000)
 			{
 				degreeOfLevel = (actualLevelNumber / stepSize + tmpShiftStepSize) % doesStepListCount;
 				if (good)

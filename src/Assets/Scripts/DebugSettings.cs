@@ -161,7 +161,7 @@ namespace Assets.Scripts
 
         public static void DebugCheatShowAd()
         {
-            Ads.RewardForAd = 100;
+            Ads.RewardForAd = Ads.DebugRewardGold;
             Ads.ShowVideoAd();
         }
 

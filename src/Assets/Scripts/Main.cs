@@ -38,11 +38,11 @@ namespace Assets.Scripts
 		public const string LevelMapSpriteNameLocked = "level_on_map_locked";
 		public const string LevelMapSpriteNameComplete = "level_on_map_complete_";
 		private const float GuiResizingTimeOnStart = 2;
-		public static float ScreenDpi = 160f;
+		public static float ScreenDpi = ScreenDefaultDpi;
 		public static Terrain.TerrainType CurrentTerrain;
 		public static AudioSource SoundSource;
 		public static int ProgressStars;
-		public static Vector2[] TapLastPositions = new Vector2[50];
+		public static Vector2[] TapLastPositions = new Vector2[TapLastPositionCount];
 		public static bool TapPressed;
 		public static int TapFingerId;
 		public static bool GamePaused;
@@ -890,7 +890,7 @@ namespace Assets.Scripts
 		
 		public static void QuitLevel(int incrementLevel, MainMenuTabs openTab = MainMenuTabs.Levels)
 		{
-			if (CurrentLevel == 0 && Save.UnlockedLevels == 2 && Save.UpgradeProgress[1] == 0) // если вышли из первого уровня, который был первым, но не купили первое улучшение, то открываем магазин
+			if (CurrentLevel == 0 && Save.UnlockedLevels == 2 && Save.UpgradeProgress[(int)Upgrades.UpgradeType.Magic_damage] == 0) // если вышли из первого уровня, который был первым, но не купили первое улучшение, то открываем магазин
 			{
 				OpenMainMenu(MainMenuTabs.Upgrades, true, false);
 			}
@@ -1461,7 +1461,7 @@ namespace Assets.Scripts
 			if (GoldCanBeChanged(-cost))
 			{
 				ChangeGold(-cost, true);
-				if (CurrentUpgrade == Upgrades.UpgradeType.Magic_damage && Save.UpgradeProgress[1] == 0)
+				if (CurrentUpgrade == Upgrades.UpgradeType.Magic_damage && Save.UpgradeProgress[(int)Upgrades.UpgradeType.Magic_damage] == 0)
 				{
 					HighlightLevelsTab(true);
 				}
@@ -1810,7 +1810,7 @@ namespace Assets.Scripts
 					
 			if (objectiveType == Balance.Objective.Combo_kill)
 			{
-				objectiveText = objectiveText.Replace("[0]", 4.ToString());
+				objectiveText = objectiveText.Replace("[0]", Balance.ObjectiveComboCount.ToString());
 			}
 			else if (objectiveType == Balance.Objective.Ice_crusher)
 			{
@@ -2027,14 +2027,14 @@ namespace Assets.Scripts
 		{
 			ObjectivesCompleted[numberOfObjective] = 2;
 			string objectiveCompleteText = Localization.AddLineBreaks(Localization.GetLocalizedText("#objective_complete_message").Replace("[0]", ObjectiveName(Balance.ActualLevelNumber(CurrentLevel), Balance.GetObjectivesByLevelNumber(CurrentLevel)[numberOfObjective])), 30);
-			TextEffect.AddTextEffect(Camera.main.ScreenToWorldPoint(new Vector2(0.5f * Screen.width, Screen.height - ComboTime * Screen.width)), TextEffect.TypeOfEffect.ObjectiveComplete, objectiveCompleteText);
+			TextEffect.AddTextEffect(Camera.main.ScreenToWorldPoint(new Vector2(0.5f * Screen.width, Screen.height - 0.25f * Screen.width)), TextEffect.TypeOfEffect.ObjectiveComplete, objectiveCompleteText);
 		}
 
 		private static void FailObjective(int numberOfObjective)
 		{
 			ObjectivesCompleted[numberOfObjective] = -1;
 			string objectiveFailedText = Localization.AddLineBreaks(Localization.GetLocalizedText("#objective_failed_message").Replace("[0]", ObjectiveName(Balance.ActualLevelNumber(CurrentLevel), Balance.GetObjectivesByLevelNumber(CurrentLevel)[numberOfObjective])), 30);
-			TextEffect.AddTextEffect(Camera.main.ScreenToWorldPoint(new Vector2(0.5f * Screen.width, Screen.height - ComboTime * Screen.width)), TextEffect.TypeOfEffect.ObjectiveFailed, objectiveFailedText);
+			TextEffect.AddTextEffect(Camera.main.ScreenToWorldPoint(new Vector2(0.5f * Screen.width, Screen.height - 0.25f * Screen.width)), TextEffect.TypeOfEffect.ObjectiveFailed, objectiveFailedText);
 		}
 
 		public static void LevelCompleteAnimation()
@@ -2566,7 +2566,7 @@ namespace Assets.Scripts
 			{
 				spriteName = "castle_standard_wall_hp80";
 			}
-			else if (healthPercent > PlayerFortScreenPart)
+			else if (healthPercent > 0.4f)
 			{
 				spriteName = "castle_standard_wall_hp60";
 			}
@@ -2736,7 +2736,7 @@ namespace Assets.Scripts
 
 		public static void CheckForComboPerformed()
 		{
-			if (!ObjectiveComboPerformed && CurrentCombo >= 4)
+			if (!ObjectiveComboPerformed && CurrentCombo >= Balance.ObjectiveComboCount)
 			{
 				ObjectiveComboPerformed = true;
 				CheckForObjectivesCompletedOrFailed(Balance.Objective.Combo_kill);

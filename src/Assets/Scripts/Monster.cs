@@ -728,7 +728,7 @@ namespace Assets.Scripts
 				{
 					CastSpell(false);
 					LevelGeneration.CreateMonster(TypeOfMonster.Projectile_throwing_axe, _transform.position + new Vector3(-0.4f, 0.3f, 0f), false);
-					LevelGeneration.CreateMonster(TypeOfMonster.Projectile_throwing_axe, _transform.position + new Vector3(MonstersPushingSpeed, 0.3f, 0f), false);
+					LevelGeneration.CreateMonster(TypeOfMonster.Projectile_throwing_axe, _transform.position + new Vector3(0.4f, 0.3f, 0f), false);
 				}
 				
 				else if (SpellType == MonsterSpell.SpellType.BattlecryCallHeavySkeleton)
@@ -1310,7 +1310,7 @@ namespace Assets.Scripts
 		private static void AddCombo()
 		{
 			Main.CurrentCombo++;
-			Main.ComboTimeLeft = 0.25f;
+			Main.ComboTimeLeft = Main.ComboTime;
 			Main.CheckForComboPerformed();
 		}
 

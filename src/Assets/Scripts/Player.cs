@@ -235,7 +235,7 @@ namespace Assets.Scripts
 		private static float UltimateCastingTimeAfterUpgrade()
 		{
 			//the bigger this effect is the less cast time player needs (universal formula)
-			return UltimateCastingTime * (1.0f - (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Pyroblast_cast_time, Save.UpgradeProgress[13]));
+			return UltimateCastingTime * (1.0f - (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Pyroblast_cast_time, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Pyroblast_cast_time]));
 		}
 
 		// this function is called by the spell when the spell falls down
@@ -427,22 +427,22 @@ namespace Assets.Scripts
 		//each upgrade of a regen changes the regen values
 		private static float HealthRegenAfterUpgrade()
 		{
-			return HealthRegenStandard + (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Health_regeneration, Save.UpgradeProgress[6]);
+			return HealthRegenStandard + (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Health_regeneration, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Health_regeneration]);
 		}
 
 		private static float MaximumManaAfterUpgrade()
 		{
-			return MaxManaStandard * (1.0f - (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Fireball_cooldown, Save.UpgradeProgress[12]) );
+			return MaxManaStandard * (1.0f - (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Fireball_cooldown, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Fireball_cooldown]) );
 		}
 
 		private static float MaximumHealthAfterUpgrade()
 		{
-			return MaxHealthStandard + (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Max_health, Save.UpgradeProgress[2]);
+			return MaxHealthStandard + (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Max_health, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Max_health]);
 		}
 
 		private static float ArmorAfterUpgrade()
 		{
-			return ArmorStandard + (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Armor, Save.UpgradeProgress[7]);
+			return ArmorStandard + (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Armor, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Armor]);
 		}
 
 		public static void TryCastFromSpellPanel(Spell.TypesOfSpell typeOfSpell)
@@ -497,7 +497,7 @@ namespace Assets.Scripts
 				obj.transform.position = newPos;
 				Main.Spells.Add(obj);
 
-				obj.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 17.5f);
+				obj.GetComponent<Rigidbody2D>().velocity = new Vector2(0, UltimateSpells.WindflawSpeed);
 
 				//sound
 				Player.PlaySound(obj.GetComponent<Spell>().CastStartSound);
@@ -508,7 +508,7 @@ namespace Assets.Scripts
 				int killedCount = 0;
                 for (int i = 0; i < Main.Monsters.Count; i++)
 				{
-					Monster.StateAfterDamage monsterState = Main.Monsters[i].GetComponent<Monster>().DealDamage(Spell.DamageAfterUpgrades(400f, Spell.Elements.Lightning), Spell.TypesOfSpell.Thunderstorm, false, true);
+					Monster.StateAfterDamage monsterState = Main.Monsters[i].GetComponent<Monster>().DealDamage(Spell.DamageAfterUpgrades(UltimateSpells.ThunderstormDamage, Spell.Elements.Lightning), Spell.TypesOfSpell.Thunderstorm, false, true);
 
 					if (monsterState == Monster.StateAfterDamage.Killed)
 					{
@@ -522,7 +522,7 @@ namespace Assets.Scripts
 				}
 
 				//+cooldown for each monster gone or killed
-				UltimateSpells.CooldownRefresh(Spell.TypesOfSpell.Thunderstorm, killedCount * (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Thunderstorm_cooldown_on_hit, Save.UpgradeProgress[25]) );
+				UltimateSpells.CooldownRefresh(Spell.TypesOfSpell.Thunderstorm, killedCount * (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Thunderstorm_cooldown_on_hit, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Thunderstorm_cooldown_on_hit]) );
 
 				//effect
 				Effect.AddEffect(Vector3.zero, Vector3.one, Effect.TypeOfEffect.Thunderstorm, false, Vector2.zero, 0f, 0f, 1f);
