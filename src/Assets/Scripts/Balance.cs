@@ -13,49 +13,49 @@ namespace Assets.Scripts
 
 		public static int ObjectiveDifficultyScaledNumber (int level, Objective objectiveType)
 		{
-			int min=0, max=0, tmp = 0, tmp2=0;
+			int min=0, max=0, minCount = 0, maxCount=0;
 			float maxWaves = 1f;
 
 			switch (objectiveType)
 			{
 			case Objective.Ice_crusher:
-				tmp = ObjectiveIceCrushedMonstersCountMin;
-				tmp2 = ObjectiveIceCrushedMonstersCountMax;
+				minCount = ObjectiveIceCrushedMonstersCountMin;
+				maxCount = ObjectiveIceCrushedMonstersCountMax;
 				min = ObjectiveIceCrushedMinDifficultyLevel;
 				max = ObjectiveIceCrushedMaxDifficultyLevel;
 				maxWaves = MaximumWaves (level);
 				break;
 			case Objective.Kill_with_fireball:
-				tmp = ObjectiveKillWithFireballMonstersCountMin;
-				tmp2 = ObjectiveKillWithFireballMonstersCountMax;
+				minCount = ObjectiveKillWithFireballMonstersCountMin;
+				maxCount = ObjectiveKillWithFireballMonstersCountMax;
 				min = ObjectiveKillWithFireballMinDifficultyLevel;
 				max = ObjectiveKillWithFireballMaxDifficultyLevel;
 				maxWaves = MaximumWaves (level);
 				break;
 			case Objective.Kill_with_pyroblast:
-				tmp = ObjectiveKillWithPyroblastMonstersCountMin;
-				tmp2 = ObjectiveKillWithPyroblastMonstersCountMax;
+				minCount = ObjectiveKillWithPyroblastMonstersCountMin;
+				maxCount = ObjectiveKillWithPyroblastMonstersCountMax;
 				min = ObjectiveKillWithPyroblastMinDifficultyLevel;
 				max = ObjectiveKillWithPyroblastMaxDifficultyLevel;
 				maxWaves = MaximumWaves (level);
 				break;
 			case Objective.Kill_with_windflaw:
-				tmp = ObjectiveKillWithWindflawMonstersCountMin;
-				tmp2 = ObjectiveKillWithWindflawMonstersCountMax;
+				minCount = ObjectiveKillWithWindflawMonstersCountMin;
+				maxCount = ObjectiveKillWithWindflawMonstersCountMax;
 				min = ObjectiveKillWithWindflawMinDifficultyLevel;
 				max = ObjectiveKillWithWindflawMaxDifficultyLevel;
 				maxWaves = MaximumWaves (level);
 				break;
 			case Objective.Kill_with_acidcloud:
-				tmp = ObjectiveKillWithAcidcloudMonstersCountMin;
-				tmp2 = ObjectiveKillWithAcidcloudMonstersCountMax;
+				minCount = ObjectiveKillWithAcidcloudMonstersCountMin;
+				maxCount = ObjectiveKillWithAcidcloudMonstersCountMax;
 				min = ObjectiveKillWithAcidcloudMinDifficultyLevel;
 				max = ObjectiveKillWithAcidcloudMaxDifficultyLevel;
 				maxWaves = MaximumWaves (level);
 				break;
 			case Objective.Kill_with_thunderstorm:
-				tmp = ObjectiveKillWithThunderstormMonstersCountMin;
-				tmp2 = ObjectiveKillWithThunderstormMonstersCountMax;
+				minCount = ObjectiveKillWithThunderstormMonstersCountMin;
+				maxCount = ObjectiveKillWithThunderstormMonstersCountMax;
 				min =ObjectiveKillWithThunderstormMinDifficultyLevel;
 				max = ObjectiveKillWithThunderstormMaxDifficultyLevel;
 				maxWaves = MaximumWaves (level);
@@ -63,7 +63,7 @@ namespace Assets.Scripts
 			}
 
 			float delta = (float)(Mathf.Clamp (level, min, max) - min) / (float)(max - min);
-			int result = tmp + (int)((tmp2 - tmp) * delta);
+			int result = minCount + (int)((maxCount - minCount) * delta);
 			result = (int)(result * maxWaves);
 			return result;
 		}
@@ -446,21 +446,21 @@ namespace Assets.Scripts
 			LevelFeature result = LevelFeature.None;
 			int degreeOfLevel;
 			int i = 0;
-			int doesStepListCount = 7;
+			int featureVariantsCount = 7;
 			if (good)
 			{
-				doesStepListCount = 6;
+				featureVariantsCount = 6;
 			}
 			if (elementImmune)
 			{
-				doesStepListCount = 5;
+				featureVariantsCount = 5;
 			}
 
-			int tmpShiftStepSize = stepShift;
+			int currentShift = stepShift;
 
 			while (i < 1000)
 			{
-				degreeOfLevel = (actualLevelNumber / stepSize + tmpShiftStepSize) % doesStepListCount;
+				degreeOfLevel = (actualLevelNumber / stepSize + currentShift) % featureVariantsCount;
 				if (good)
 				{
 					switch (degreeOfLevel)
@@ -517,7 +517,7 @@ namespace Assets.Scripts
 				}
 				else
 				{
-					tmpShiftStepSize ++;
+					currentShift ++;
 				}
 				i++;
 			}

@@ -642,9 +642,9 @@ namespace Assets.Scripts
 			else if (WalkingType == TypeOfWalking.Sin)
 			{
 				float angle = (float)(Math.PI / 2 * 3) + WalkingParameters[3] * Mathf.Sin(WalkingParameters[1]);
-				float screenCoord = (float) Screen.height / (float) Screen.width;
+				float screenAspect = (float) Screen.height / (float) Screen.width;
 				_transform.GetComponent<Rigidbody2D>().velocity = new Vector2(WalkingParameters[0] * Mathf.Cos(angle),
-				                                                              WalkingParameters[0] * Mathf.Sin(angle) * screenCoord);
+				                                                              WalkingParameters[0] * Mathf.Sin(angle) * screenAspect);
 			}
 		}
 

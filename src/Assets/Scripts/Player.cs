@@ -140,10 +140,10 @@ namespace Assets.Scripts
 		public static void TextRefreshArmor()
 		{
 			//formatting texts
-			string hlthCeiled = Mathf.CeilToInt(Armor).ToString();
+			string armorCeiled = Mathf.CeilToInt(Armor).ToString();
 			
 			//setting new values
-            Main.GuiGame.transform.FindChild("Armor").FindChild("Text").GetComponent<TextMesh>().text = hlthCeiled;
+            Main.GuiGame.transform.FindChild("Armor").FindChild("Text").GetComponent<TextMesh>().text = armorCeiled;
 		}
 		
 		
@@ -321,7 +321,7 @@ namespace Assets.Scripts
 			Effect.AddEffect(effectPosition, Vector3.one, typeOfSpellEffect, false, new Vector2(), -55f, -55f, 1f);
 			
 			//shard effects
-			for (int shardEffectsCount = 0; shardEffectsCount < Player.BreakWallEffectsCount; shardEffectsCount++)
+			for (int shardIndex = 0; shardIndex < Player.BreakWallEffectsCount; shardIndex++)
 			{
 				switch (Random.Range(0, 2))
 				{ //not build now but created stones ready
@@ -505,7 +505,7 @@ namespace Assets.Scripts
 			else if (typeOfSpell == Spell.TypesOfSpell.Thunderstorm)
 			{
 				//dealing damage to all monsters
-				int killedCount = 0;
+				int hitCount = 0;
                 for (int i = 0; i < Main.Monsters.Count; i++)
 				{
 					Monster.StateAfterDamage monsterState = Main.Monsters[i].GetComponent<Monster>().DealDamage(Spell.DamageAfterUpgrades(UltimateSpells.ThunderstormDamage, Spell.Elements.Lightning), Spell.TypesOfSpell.Thunderstorm, false, true);
@@ -517,12 +517,12 @@ namespace Assets.Scripts
 
 					if (monsterState == Monster.StateAfterDamage.Damaged || monsterState == Monster.StateAfterDamage.Killed)
 					{
-						killedCount++;
+						hitCount++;
 					}
 				}
 
 				//+cooldown for each monster gone or killed
-				UltimateSpells.CooldownRefresh(Spell.TypesOfSpell.Thunderstorm, killedCount * (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Thunderstorm_cooldown_on_hit, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Thunderstorm_cooldown_on_hit]) );
+				UltimateSpells.CooldownRefresh(Spell.TypesOfSpell.Thunderstorm, hitCount * (float) Upgrades.UpgradeEffect(Upgrades.UpgradeType.Thunderstorm_cooldown_on_hit, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Thunderstorm_cooldown_on_hit]) );
 
 				//effect
 				Effect.AddEffect(Vector3.zero, Vector3.one, Effect.TypeOfEffect.Thunderstorm, false, Vector2.zero, 0f, 0f, 1f);

@@ -140,35 +140,35 @@ namespace Assets.Scripts
 
 		private void ResizeSplashRadius()
 		{
-			double g = 1;
+			double radiusScale = 1;
 			switch (TypeOfSpell)
 			{
 				case TypesOfSpell.Pyroblast:
-					g += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Pyroblast_radius, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Pyroblast_radius]);
+					radiusScale += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Pyroblast_radius, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Pyroblast_radius]);
 					break;
 				case TypesOfSpell.Frostblast:
-					g += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_radius, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Frostblast_radius]);
+					radiusScale += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_radius, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Frostblast_radius]);
 					break;
 			}
-			if (g != 1)
+			if (radiusScale != 1)
 			{
-				_transform.FindChild("Explode_Radius").localScale = new Vector3((float) g, (float) g, (float) g);
+				_transform.FindChild("Explode_Radius").localScale = new Vector3((float) radiusScale, (float) radiusScale, (float) radiusScale);
 			}
 		}
 
 		private void ResizeSpellRadius()
 		{
-			double _g = 1;
+			double radiusScale = 1;
 
 			switch (TypeOfSpell)
 			{
 				case TypesOfSpell.Acidcloud:
-					_g += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acidcloud_radius, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Acidcloud_radius]);
+					radiusScale += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acidcloud_radius, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Acidcloud_radius]);
 					break;
 			}
-			if (_g != 1)
+			if (radiusScale != 1)
 			{
-				_transform.localScale = new Vector3((float) _g, (float) _g, (float) _g);
+				_transform.localScale = new Vector3((float) radiusScale, (float) radiusScale, (float) radiusScale);
 			}
 		}
 

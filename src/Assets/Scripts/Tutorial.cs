@@ -58,9 +58,9 @@ namespace Assets.Scripts
 				if (Save.UnlockedLevels == 1)
 					GameAnalytics.FinishTutorialStep(GameAnalytics.TutorialStepName.FireballShow);
 				
-				var h_fireball = Instantiate(Resources.Load("GUI/Hints/Hint_Throw_Fireball")) as GameObject;
-				h_fireball.transform.parent = Main.GuiGame.transform;
-				h_fireball.name = TutorialHintTransformName;
+				var fireballHint = Instantiate(Resources.Load("GUI/Hints/Hint_Throw_Fireball")) as GameObject;
+				fireballHint.transform.parent = Main.GuiGame.transform;
+				fireballHint.name = TutorialHintTransformName;
 
 				Main.CurrentTutorialObjectiveMaxProgress = ObjectiveKillWithFireballCount;
 				Main.CurrentTutorialObjectiveHideHintProgress = HideHintKillWithFireballCount;
@@ -104,9 +104,9 @@ namespace Assets.Scripts
 				if (Save.UnlockedLevels == 1)
 					GameAnalytics.FinishTutorialStep(GameAnalytics.TutorialStepName.PyroblastShow);
 
-				var h_pyroblast = Instantiate(Resources.Load("GUI/Hints/Hint_Cast_Pyroblast")) as GameObject;
-				h_pyroblast.transform.parent = Main.GuiGame.transform;
-				h_pyroblast.name = TutorialHintTransformName;
+				var pyroblastHint = Instantiate(Resources.Load("GUI/Hints/Hint_Cast_Pyroblast")) as GameObject;
+				pyroblastHint.transform.parent = Main.GuiGame.transform;
+				pyroblastHint.name = TutorialHintTransformName;
 
 				SpawningMonsters = false;
 
@@ -118,66 +118,66 @@ namespace Assets.Scripts
 				// left
 				float x = 0.425f;
 				float y = 0.3f;
-				float wide_left = 0.15f;
-				float height_left =0.6f;
+				float groupScreenX = 0.15f;
+				float groupScreenY =0.6f;
 
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_runner,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(-x - 0.1f, 0),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(-x - 0.1f, 0),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(x, 0.1f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(x, 0.1f),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(0, -y),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(0, -y),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_runner,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(0, y + 0.05f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(0, y + 0.05f),
 					false);
 
 				// right
-				wide_left = 0.85f;
-				height_left =0.6f;
+				groupScreenX = 0.85f;
+				groupScreenY =0.6f;
 
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(-x, 0.05f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(-x, 0.05f),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_runner,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(x, -0.1f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(x, -0.1f),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(0.1f, -y),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(0.1f, -y),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(0.05f, y-0.05f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(0.05f, y-0.05f),
 					false);
 
 				// middle
-				wide_left = 0.5f;
-				height_left =0.7f;
+				groupScreenX = 0.5f;
+				groupScreenY =0.7f;
 
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_runner,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(-x - 0.15f, 0),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(-x - 0.15f, 0),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(x, -0.1f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(x, -0.1f),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_runner,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(0, -y + 0.05f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(0, -y + 0.05f),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_runner,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(-0.05f, y),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(-0.05f, y),
 					false);
 
 				break;
@@ -187,23 +187,23 @@ namespace Assets.Scripts
 
 				SpawningMonsters = true;
 
-				var monsterPositionX = 0.5f;
-				var monsterPositionY = 0.3f;
+				var monsterOffsetX = 0.5f;
+				var monsterOffsetY = 0.3f;
 
-				var monsterPositionChangeX = 0.7f;
-				var monsterPositionChangeY = 0.8f;
+				var monsterScreenX = 0.7f;
+				var monsterScreenY = 0.8f;
 
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-					Camera.main.ScreenToWorldPoint(new Vector3(monsterPositionChangeX * Screen.width, Screen.height * monsterPositionChangeY)) + new Vector3(0, 0),
+					Camera.main.ScreenToWorldPoint(new Vector3(monsterScreenX * Screen.width, Screen.height * monsterScreenY)) + new Vector3(0, 0),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-					Camera.main.ScreenToWorldPoint(new Vector3(monsterPositionChangeX * Screen.width, Screen.height * monsterPositionChangeY)) + new Vector3(-monsterPositionX + 0.1f, monsterPositionY),
+					Camera.main.ScreenToWorldPoint(new Vector3(monsterScreenX * Screen.width, Screen.height * monsterScreenY)) + new Vector3(-monsterOffsetX + 0.1f, monsterOffsetY),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-					Camera.main.ScreenToWorldPoint(new Vector3(monsterPositionChangeX * Screen.width, Screen.height * monsterPositionChangeY)) + new Vector3(monsterPositionX, monsterPositionY + 0.1f),
+					Camera.main.ScreenToWorldPoint(new Vector3(monsterScreenX * Screen.width, Screen.height * monsterScreenY)) + new Vector3(monsterOffsetX, monsterOffsetY + 0.1f),
 					false);
 				
 				break;
@@ -211,9 +211,9 @@ namespace Assets.Scripts
 				if (Save.UnlockedLevels == 1)
 					GameAnalytics.FinishTutorialStep(GameAnalytics.TutorialStepName.FrostblastShow);
 
-				var h_frostblast = Instantiate(Resources.Load("GUI/Hints/Hint_Cast_Frostblast")) as GameObject;
-				h_frostblast.transform.parent = Main.GuiGame.transform;
-				h_frostblast.name = TutorialHintTransformName;
+				var frostblastHint = Instantiate(Resources.Load("GUI/Hints/Hint_Cast_Frostblast")) as GameObject;
+				frostblastHint.transform.parent = Main.GuiGame.transform;
+				frostblastHint.name = TutorialHintTransformName;
 
 				SpawningMonsters = false;
 
@@ -229,66 +229,66 @@ namespace Assets.Scripts
 				// left
 				x = 0.425f;
 				y = 0.3f;
-				wide_left = 0.15f;
-				height_left =0.6f;
+				groupScreenX = 0.15f;
+				groupScreenY =0.6f;
 
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_runner,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(-x - 0.1f, 0),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(-x - 0.1f, 0),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(x, 0.1f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(x, 0.1f),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(0, -y),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(0, -y),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(0, y + 0.05f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(0, y + 0.05f),
 					false);
 
 				// right
-				wide_left = 0.85f;
-				height_left =0.6f;
+				groupScreenX = 0.85f;
+				groupScreenY =0.6f;
 
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(-x, 0.05f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(-x, 0.05f),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_runner,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(x, -0.1f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(x, -0.1f),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(0.1f, -y),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(0.1f, -y),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(0.05f, y-0.05f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(0.05f, y-0.05f),
 					false);
 
 				// middle
-				wide_left = 0.5f;
-				height_left =0.7f;
+				groupScreenX = 0.5f;
+				groupScreenY =0.7f;
 
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(-x - 0.15f, 0),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(-x - 0.15f, 0),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(x, -0.1f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(x, -0.1f),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_runner,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(0, -y + 0.05f),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(0, -y + 0.05f),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-					Camera.main.ScreenToWorldPoint(new Vector3(wide_left * Screen.width, Screen.height * height_left)) + new Vector3(-0.05f, y),
+					Camera.main.ScreenToWorldPoint(new Vector3(groupScreenX * Screen.width, Screen.height * groupScreenY)) + new Vector3(-0.05f, y),
 					false);
 
 				break;
@@ -300,23 +300,23 @@ namespace Assets.Scripts
 
 				Main.GuiGame.transform.FindChild("Spell_Panel").FindChild("Frostblast").FindChild("Highlight").gameObject.SetActive(false);
 
-				var monsterPositionFrostX = 0.5f;
-				var monsterPositionFrostY = 0.3f;
+				var monsterOffsetFrostX = 0.5f;
+				var monsterOffsetFrostY = 0.3f;
 
-				var monsterPositionFrostChangeX = 0.3f;
-				var monsterPositionFrostChangeY = 0.8f;
+				var monsterScreenFrostX = 0.3f;
+				var monsterScreenFrostY = 0.8f;
 
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-					Camera.main.ScreenToWorldPoint(new Vector3(monsterPositionFrostChangeX * Screen.width, Screen.height * monsterPositionFrostChangeY)) + new Vector3(0, 0),
+					Camera.main.ScreenToWorldPoint(new Vector3(monsterScreenFrostX * Screen.width, Screen.height * monsterScreenFrostY)) + new Vector3(0, 0),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-					Camera.main.ScreenToWorldPoint(new Vector3(monsterPositionFrostChangeX * Screen.width, Screen.height * monsterPositionFrostChangeY)) + new Vector3(-monsterPositionFrostX + 0.1f, monsterPositionFrostY),
+					Camera.main.ScreenToWorldPoint(new Vector3(monsterScreenFrostX * Screen.width, Screen.height * monsterScreenFrostY)) + new Vector3(-monsterOffsetFrostX + 0.1f, monsterOffsetFrostY),
 					false);
 				LevelGeneration.CreateMonster(
 					Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-					Camera.main.ScreenToWorldPoint(new Vector3(monsterPositionFrostChangeX * Screen.width, Screen.height * monsterPositionFrostChangeY)) + new Vector3(monsterPositionFrostX, monsterPositionFrostY + 0.1f),
+					Camera.main.ScreenToWorldPoint(new Vector3(monsterScreenFrostX * Screen.width, Screen.height * monsterScreenFrostY)) + new Vector3(monsterOffsetFrostX, monsterOffsetFrostY + 0.1f),
 					false);
 
 				MonstersGroups.FormMonsterGroup(

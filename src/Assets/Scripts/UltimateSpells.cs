@@ -7,7 +7,7 @@ namespace Assets.Scripts
         public const float ThunderstormDamage = 400f; 
         private static readonly float[] _cooldown = new float[UltimateSpellsCount];
         private static readonly int[] _charges = new int[UltimateSpellsCount];
-        private static readonly Transform[] _transform = new Transform[UltimateSpellsCount];
+        private static readonly Transform[] _spellSlots = new Transform[UltimateSpellsCount];
 
         public const float WindflawImmunePullKoef = .5f;
 
@@ -79,7 +79,7 @@ namespace Assets.Scripts
         public static void ResetCooldowns()
         {
             for (int i = 0; i < UltimateSpellsCount; i++)
-                _transform[i] = Main.GuiGame.transform.FindChild("Spell_Panel").FindChild(NumberToSpell(i).ToString());
+                _spellSlots[i] = Main.GuiGame.transform.FindChild("Spell_Panel").FindChild(NumberToSpell(i).ToString());
 
             FullyRefreshCooldowns();
         }
@@ -162,7 +162,7 @@ namespace Assets.Scripts
         {
             int index = SpellToNumber(typeOfSpell);
 
-            _transform[index].FindChild("Charges").GetComponent<TextMesh>().text = _charges[SpellToNumber(typeOfSpell)].ToString();
+            _spellSlots[index].FindChild("Charges").GetComponent<TextMesh>().text = _charges[SpellToNumber(typeOfSpell)].ToString();
 
             if (MaxCharges(typeOfSpell) > 0)
             {
@@ -172,37 +172,37 @@ namespace Assets.Scripts
                 {
                     // кулдаун с основными текстурками ставится в зависимости от того,
                     // разблокирована ли кнопка и не использован ли последний доступный кастинг
-                    _transform[index].FindChild("Cooldowns").FindChild("Hard")
-                        .GetComponent<GuiSprite>().XSizeByWidth = currentCooldown * _transform[index].FindChild("Button").GetComponent<GuiSprite>().XSizeByWidth;
-                    _transform[index].FindChild("Cooldowns").FindChild("Locked")
-                        .GetComponent<GuiSprite>().XSizeByWidth = _transform[index].FindChild("Button").GetComponent<GuiSprite>().XSizeByWidth;
-                    _transform[index].FindChild("Cooldowns").FindChild("Soft")
+                    _spellSlots[index].FindChild("Cooldowns").FindChild("Hard")
+                        .GetComponent<GuiSprite>().XSizeByWidth = currentCooldown * _spellSlots[index].FindChild("Button").GetComponent<GuiSprite>().XSizeByWidth;
+                    _spellSlots[index].FindChild("Cooldowns").FindChild("Locked")
+                        .GetComponent<GuiSprite>().XSizeByWidth = _spellSlots[index].FindChild("Button").GetComponent<GuiSprite>().XSizeByWidth;
+                    _spellSlots[index].FindChild("Cooldowns").FindChild("Soft")
                         .GetComponent<GuiSprite>().XSizeByWidth = 0;
                 }
                 else
                 {
                     // аналогично выше, если доступен хотя бы один каст, кулдаун с прозрачным фоном ставится в зависимости от
                     // оставшегося кулдауна
-                    _transform[index].FindChild("Cooldowns").FindChild("Hard")
+                    _spellSlots[index].FindChild("Cooldowns").FindChild("Hard")
                         .GetComponent<GuiSprite>().XSizeByWidth = 0;
-                    _transform[index].FindChild("Cooldowns").FindChild("Locked")
+                    _spellSlots[index].FindChild("Cooldowns").FindChild("Locked")
                         .GetComponent<GuiSprite>().XSizeByWidth = 0;
-                    _transform[index].FindChild("Cooldowns").FindChild("Soft")
-                        .GetComponent<GuiSprite>().XSizeByWidth = currentCooldown * _transform[index].FindChild("Button").GetComponent<GuiSprite>().XSizeByWidth;
+                    _spellSlots[index].FindChild("Cooldowns").FindChild("Soft")
+                        .GetComponent<GuiSprite>().XSizeByWidth = currentCooldown * _spellSlots[index].FindChild("Button").GetComponent<GuiSprite>().XSizeByWidth;
                 }
-                _transform[index].FindChild("Charges").gameObject.SetActive(true);
+                _spellSlots[index].FindChild("Charges").gameObject.SetActive(true);
             }
             else
             {
                 // если спелл не прокачан и имеет ноль зарядов, то цвета кулдауна ставятся жёстко на максимум
-                _transform[index].FindChild("Cooldowns").FindChild("Hard")
-                    .GetComponent<GuiSprite>().XSizeByWidth = _transform[index].FindChild("Button").GetComponent<GuiSprite>().XSizeByWidth;
-                _transform[index].FindChild("Cooldowns").FindChild("Locked")
-                    .GetComponent<GuiSprite>().XSizeByWidth = _transform[index].FindChild("Button").GetComponent<GuiSprite>().XSizeByWidth;
-                _transform[index].FindChild("Cooldowns").FindChild("Soft")
+                _spellSlots[index].FindChild("Cooldowns").FindChild("Hard")
+                    .GetComponent<GuiSprite>().XSizeByWidth = _spellSlots[index].FindChild("Button").GetComponent<GuiSprite>().XSizeByWidth;
+                _spellSlots[index].FindChild("Cooldowns").FindChild("Locked")
+                    .GetComponent<GuiSprite>().XSizeByWidth = _spellSlots[index].FindChild("Button").GetComponent<GuiSprite>().XSizeByWidth;
+                _spellSlots[index].FindChild("Cooldowns").FindChild("Soft")
                     .GetComponent<GuiSprite>().XSizeByWidth = 0;
 
-                _transform[index].FindChild("Charges").gameObject.SetActive(false);
+                _spellSlots[index].FindChild("Charges").gameObject.SetActive(false);
             }
 
 
