@@ -21,8 +21,8 @@ namespace Assets.Scripts
 
         private void ChangePosition()
         {
-            Vector3 tmpPosition = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
-            _transform.position = new Vector3(tmpPosition.x, tmpPosition.y, -298);
+            Vector3 worldPosition = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
+            _transform.position = new Vector3(worldPosition.x, worldPosition.y, -298);
         }
 
         public static void ChangeCursorIcon(bool pressed)

@@ -90,13 +90,13 @@ namespace Assets.Scripts
         public const int NumberOfUnlockedLevelsByCommandLarge = 180;
         public static void DebugCheatUnlockLevels()
         {
-            var countedLevels = Save.UnlockedLevels;
+            var previousUnlockedLevels = Save.UnlockedLevels;
 
             if (LevelMap.IsLevel(Save.UnlockedLevels - 1))
             {
                 Save.UnlockedLevels = Save.UnlockedLevels + NumberOfUnlockedLevelsByCommand;
-                Save.LevelProgress[countedLevels - 1] = 4;
-                for (var i = countedLevels - 1; i < Save.UnlockedLevels - 2; i++)
+                Save.LevelProgress[previousUnlockedLevels - 1] = 4;
+                for (var i = previousUnlockedLevels - 1; i < Save.UnlockedLevels - 2; i++)
                 {
                     Save.LevelProgress.Add(4);
                 }
@@ -119,13 +119,13 @@ namespace Assets.Scripts
 
         public static void DebugCheatUnlockLevelsLarge()
         {
-            var countedLevels = Save.UnlockedLevels;
+            var previousUnlockedLevels = Save.UnlockedLevels;
 
             if (LevelMap.IsLevel(Save.UnlockedLevels - 1))
             {
                 Save.UnlockedLevels = Save.UnlockedLevels + NumberOfUnlockedLevelsByCommandLarge;
-                Save.LevelProgress[countedLevels - 1] = 4;
-                for (var i = countedLevels - 1; i < Save.UnlockedLevels - 2; i++)
+                Save.LevelProgress[previousUnlockedLevels - 1] = 4;
+                for (var i = previousUnlockedLevels - 1; i < Save.UnlockedLevels - 2; i++)
                 {
                     Save.LevelProgress.Add(4);
                 }
@@ -200,7 +200,7 @@ namespace Assets.Scripts
         public const bool SpawnDebugGroups = false;
         public const bool ZeroSpellCooldowns = false;
         public const bool SpawnDebugBossAfterEveryLevel = false;
-        public const bool AdsDiabled = false;
+        public const bool AdsDisabled = false;
         public const bool InternetAlwaysExists = false;
         public const bool InternetAlwaysNotExists = false;
         public const bool CheapUpgrades = false;

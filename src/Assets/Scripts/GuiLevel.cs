@@ -262,28 +262,28 @@ namespace Assets.Scripts
             const float x2 = 0.275f;
             const float x3 = 0.34f;
         
-            var modified = Level%12;
-            if (modified == 1 || modified == 5)
+            var levelInCycle = Level%12;
+            if (levelInCycle == 1 || levelInCycle == 5)
             {
                 return x1;
             }
-            if (modified == 2 || modified == 4)
+            if (levelInCycle == 2 || levelInCycle == 4)
             {
                 return x2;
             }
-            if (modified == 3)
+            if (levelInCycle == 3)
             {
                 return x3;
             }
-            if (modified == 7 || modified == 11)
+            if (levelInCycle == 7 || levelInCycle == 11)
             {
                 return -x1;
             }
-            if (modified == 8 || modified == 10)
+            if (levelInCycle == 8 || levelInCycle == 10)
             {
                 return -x2;
             }
-            if (modified == 9)
+            if (levelInCycle == 9)
             {
                 return -x3;
             }

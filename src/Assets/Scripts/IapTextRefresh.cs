@@ -26,69 +26,69 @@ public class IapTextRefresh : MonoBehaviour
 	string GetCost()
 	{
 		PriceFound = true;
-		var useCorrectLanguage = false;
+		var skipStoreLookup = false;
 		if (Main.InEditor())
 		{
 			if (Main.InternetConnectionExists())
 			{
 				if (Iap == IapPurchaser.IapPurchaseType.gold100)
 				{
-					const string m = "$99.99";
-					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold100)] = m;
-					return m;
+					const string price = "$99.99";
+					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold100)] = price;
+					return price;
 				}
 				if (Iap == IapPurchaser.IapPurchaseType.gold50)
 				{
-					const string m = "$49.99";
-					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = m;
-					return m;
+					const string price = "$49.99";
+					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = price;
+					return price;
 				}
 				if (Iap == IapPurchaser.IapPurchaseType.gold25)
 				{
-					const string m = "$24.99";
-					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = m;
-					return m;
+					const string price = "$24.99";
+					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = price;
+					return price;
 				}
 				if (Iap == IapPurchaser.IapPurchaseType.gold10)
 				{
-					const string m = "$9.99";
-					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = m;
-					return m;
+					const string price = "$9.99";
+					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = price;
+					return price;
 				}
 				if (Iap == IapPurchaser.IapPurchaseType.gold5)
 				{
-					const string m = "$4.99";
-					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = m;
-					return m;
+					const string price = "$4.99";
+					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = price;
+					return price;
 				}
 				if (Iap == IapPurchaser.IapPurchaseType.gold2)
 				{
-					const string m = "$1.99";
-					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = m;
-					return m;
+					const string price = "$1.99";
+					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = price;
+					return price;
 				}
 				if (Iap == IapPurchaser.IapPurchaseType.gold1)
 				{
-					const string m = "$0.99";
-					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = m;
-					return m;
+					const string price = "$0.99";
+					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = price;
+					return price;
 				}
 			}
 			else
 			{
-				useCorrectLanguage = true;
+				skipStoreLookup = true;
 			}
 		}
 
-		if (!useCorrectLanguage && IapPurchaser.IsInitialized())
+		if (!skipStoreLookup && IapPurchaser.IsInitialized())
 		{
 			foreach (var product in IapPurchaser.StoreController.products.all)
 			{
 				if (product.definition.id == Iap.ToString())
 				{
-					var m = product.metadata.localizedPriceString;
-					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = m;
-					return m;
+					var price = product.metadata.localizedPriceString;
+					Save.CacheIapPrices[(int)(Iap ?? IapPurchaser.IapPurchaseType.gold1)] = price;
+					return price;
 				}
 			}
 

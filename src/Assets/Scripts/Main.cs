@@ -1371,17 +1371,17 @@ namespace Assets.Scripts
 
 		public static void RefreshUpgradeWindow(Upgrades.UpgradeType upgradeType)
 		{
-			Transform buttons = GuiUpgradeWindow.transform;
-			buttons.FindChild("Upgrade_Name").GetComponent<TextMesh>().text = Localization.AddLineBreaks(Localization.GetLocalizedText("#upgrade_name_" + upgradeType.ToString().ToLower()), 17);
-			buttons.FindChild("Upgrade_Picture/Pic").GetComponent<tk2dSprite>().SetSprite("upgrade_" + upgradeType.ToString().ToLower());
-			buttons.FindChild("Upgrade_Picture/Text").GetComponent<TextMesh>().text = Upgrades.IconText(upgradeType);
+			Transform upgradeWindow = GuiUpgradeWindow.transform;
+			upgradeWindow.FindChild("Upgrade_Name").GetComponent<TextMesh>().text = Localization.AddLineBreaks(Localization.GetLocalizedText("#upgrade_name_" + upgradeType.ToString().ToLower()), 17);
+			upgradeWindow.FindChild("Upgrade_Picture/Pic").GetComponent<tk2dSprite>().SetSprite("upgrade_" + upgradeType.ToString().ToLower());
+			upgradeWindow.FindChild("Upgrade_Picture/Text").GetComponent<TextMesh>().text = Upgrades.IconText(upgradeType);
 			if (Upgrades.MaxUpgraded(upgradeType))
 			{
-				buttons.FindChild("Upgrade_Picture/Text").GetComponent<TextMesh>().color = ColorUpgradeProgressTextMaxYes;
+				upgradeWindow.FindChild("Upgrade_Picture/Text").GetComponent<TextMesh>().color = ColorUpgradeProgressTextMaxYes;
 			}
 			else
 			{
-				buttons.FindChild("Upgrade_Picture/Text").GetComponent<TextMesh>().color = ColorUpgradeProgressTextMaxNo;
+				upgradeWindow.FindChild("Upgrade_Picture/Text").GetComponent<TextMesh>().color = ColorUpgradeProgressTextMaxNo;
 			}
 
 			string upgradeDescription = Localization.AddLineBreaks(Localization.GetLocalizedText("#upgrade_description_" + upgradeType.ToString().ToLower()), 33);
@@ -1398,14 +1398,14 @@ namespace Assets.Scripts
 				{
 					upgradeDescription = upgradeDescription + "\n\n" + Localization.AddLineBreaks(Localization.GetLocalizedText("#upgrade_postfix_progress").Replace("[0]", Upgrades.UpgradeEffectText(upgradeType, Save.UpgradeProgress[(int)upgradeType])).Replace("[1]", Upgrades.UpgradeEffectText(upgradeType, Save.UpgradeProgress[(int)upgradeType] + 1)), 33);
 				}
-				buttons.FindChild("Cost_Line/Gold_Count").GetComponent<TextMesh>().text = Localization.GetSeparatedNumber(Upgrades.Cost(upgradeType, Save.UpgradeProgress[(int) upgradeType] + 1));
+				upgradeWindow.FindChild("Cost_Line/Gold_Count").GetComponent<TextMesh>().text = Localization.GetSeparatedNumber(Upgrades.Cost(upgradeType, Save.UpgradeProgress[(int) upgradeType] + 1));
 				if (Upgrades.Buyable(upgradeType))
 				{
-					buttons.FindChild("Cost_Line/Gold_Count").GetComponent<TextMesh>().color = ColorUpgradeTextBuyableYes;
+					upgradeWindow.FindChild("Cost_Line/Gold_Count").GetComponent<TextMesh>().color = ColorUpgradeTextBuyableYes;
 				}
 				else
 				{
-					buttons.FindChild("Cost_Line/Gold_Count").GetComponent<TextMesh>().color = ColorUpgradeTextBuyableNo;
+					upgradeWindow.FindChild("Cost_Line/Gold_Count").GetComponent<TextMesh>().color = ColorUpgradeTextBuyableNo;
 				}
 			}
 			else
@@ -1418,19 +1418,19 @@ namespace Assets.Scripts
 				{
 					upgradeDescription = upgradeDescription + "\n\n" + Localization.AddLineBreaks(Localization.GetLocalizedText("#upgrade_postfix_last").Replace("[0]", Upgrades.UpgradeEffectText(upgradeType, Save.UpgradeProgress[(int)upgradeType])), 33);
 				}
-				buttons.FindChild("Cost_Line").gameObject.SetActive(false);
-				buttons.FindChild("Button_Yes").GetComponent<GuiSprite>().ButtonBlocked = true;
-				buttons.FindChild("Button_Yes").GetComponent<GuiSprite>().ButtonColorUnfocused = ColorUpgradeBuyButtonLocked;
-				buttons.FindChild("Button_Yes").GetComponent<tk2dTiledSprite>().color = ColorUpgradeBuyButtonLocked;
-				buttons.FindChild("Button_Yes_Borders").GetComponent<GuiSprite>().ButtonBlocked = true;
-				buttons.FindChild("Button_Yes_Borders").GetComponent<GuiSprite>().ButtonColorUnfocused = ColorUpgradeBuyButtonLocked;
-				buttons.FindChild("Button_Yes_Borders").GetComponent<tk2dSlicedSprite>().color = ColorUpgradeBuyButtonLocked;
-				buttons.FindChild("Button_Yes_Pic").GetComponent<GuiSprite>().ButtonBlocked = true;
-				buttons.FindChild("Button_Yes_Pic").GetComponent<GuiSprite>().ButtonColorUnfocused = ColorUpgradeBuyButtonLocked;
-				buttons.FindChild("Button_Yes_Pic").GetComponent<tk2dSprite>().color = ColorUpgradeBuyButtonLocked;
+				upgradeWindow.FindChild("Cost_Line").gameObject.SetActive(false);
+				upgradeWindow.FindChild("Button_Yes").GetComponent<GuiSprite>().ButtonBlocked = true;
+				upgradeWindow.FindChild("Button_Yes").GetComponent<GuiSprite>().ButtonColorUnfocused = ColorUpgradeBuyButtonLocked;
+				upgradeWindow.FindChild("Button_Yes").GetComponent<tk2dTiledSprite>().color = ColorUpgradeBuyButtonLocked;
+				upgradeWindow.FindChild("Button_Yes_Borders").GetComponent<GuiSprite>().ButtonBlocked = true;
+				upgradeWindow.FindChild("Button_Yes_Borders").GetComponent<GuiSprite>().ButtonColorUnfocused = ColorUpgradeBuyButtonLocked;
+				upgradeWindow.FindChild("Button_Yes_Borders").GetComponent<tk2dSlicedSprite>().color = ColorUpgradeBuyButtonLocked;
+				upgradeWindow.FindChild("Button_Yes_Pic").GetComponent<GuiSprite>().ButtonBlocked = true;
+				upgradeWindow.FindChild("Button_Yes_Pic").GetComponent<GuiSprite>().ButtonColorUnfocused = ColorUpgradeBuyButtonLocked;
+				upgradeWindow.FindChild("Button_Yes_Pic").GetComponent<tk2dSprite>().color = ColorUpgradeBuyButtonLocked;
 			}
 			upgradeDescription = upgradeDescription.Replace("[0]", "25%");
-			buttons.FindChild("Upgrade_Description").GetComponent<TextMesh>().text = upgradeDescription;
+			upgradeWindow.FindChild("Upgrade_Description").GetComponent<TextMesh>().text = upgradeDescription;
 		}
 
 		public static void CancelUpgradeSelect()
@@ -1512,14 +1512,14 @@ namespace Assets.Scripts
 			}
 		}
 
-		public static void ShowDialogWindow(GuiSprite.ButtonActions actionYes, GuiSprite.ButtonActions actionNo, string dialogTextKey, bool oneButton = false, int goldCost = 0)
+		public static void ShowDialogWindow(GuiSprite.ButtonActions actionYes, GuiSprite.ButtonActions actionNo, string dialogText, bool oneButton = false, int goldCost = 0)
 		{
 			StopTap();
 			DialogWindowActive = true;
 			BlockAllButtons();
 			
 			GuiDialog = Instantiate(Resources.Load("GUI/GUI_Dialog")) as GameObject;
-			GuiDialog.transform.FindChild("Text").GetComponent<TextMesh>().text = Localization.AddLineBreaks(dialogTextKey, 30);
+			GuiDialog.transform.FindChild("Text").GetComponent<TextMesh>().text = Localization.AddLineBreaks(dialogText, 30);
 			GuiDialog.transform.FindChild("Button_Yes/Button").GetComponent<GuiSprite>().ButtonAction = actionYes;
 			GuiDialog.transform.FindChild("Button_Yes/Borders").GetComponent<GuiSprite>().ButtonAction = actionYes;
 			GuiDialog.transform.FindChild("Button_Yes/Pic").GetComponent<GuiSprite>().ButtonAction = actionYes;
@@ -1729,7 +1729,7 @@ namespace Assets.Scripts
 							suffix = "_" + j;
 						}
 
-						string monstersPostfix = "Monsters" + suffix;
+						string collectionName = "Monsters" + suffix;
 						Monster.TypeOfMonster monsterType = MonsterClassification.MonsterByTier(Balance.ActualLevelNumber(levelNumber));
 						if (levelNumber == 0) // в туторе првые 2 - это раннер и варриор, которые появляются
 						{
@@ -1743,7 +1743,7 @@ namespace Assets.Scripts
 							}
 						}
 						string spriteName = "monster_" + monsterType.ToString().ToLower() + "_move1";
-						tk2dSpriteCollectionData spriteCollection = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>(monstersPostfix);
+						tk2dSpriteCollectionData spriteCollection = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>(collectionName);
 						if (spriteCollection != null)
 						{
 							int spriteIndex = spriteCollection.GetSpriteIdByName(spriteName);
@@ -1773,9 +1773,9 @@ namespace Assets.Scripts
 							suffix = "_" + j;
 						}
 
-						string monstersPostfix = "Monsters" + suffix;
+						string collectionName = "Monsters" + suffix;
 						string spriteName = Balance.BossOfLevel(levelNumber).ToString().ToLower() + "_move1";
-						tk2dSpriteCollectionData spriteCollection = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>(monstersPostfix);
+						tk2dSpriteCollectionData spriteCollection = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>(collectionName);
 						if (spriteCollection != null)
 						{
 							int spriteIndex = spriteCollection.GetSpriteIdByName(spriteName);
@@ -2207,16 +2207,16 @@ namespace Assets.Scripts
 					{
 						_levelCompleteAnimation = 0;
 					}
-					Color buttonColor;
+					Color backgroundColor;
 					if (_fortDestroyed)
 					{
-						buttonColor = ColorLevelFailedBackground;
+						backgroundColor = ColorLevelFailedBackground;
 					}
 					else
 					{
-						buttonColor = ColorLevelCompleteBackground;
+						backgroundColor = ColorLevelCompleteBackground;
 					}
-					GuiCompleteLevel.transform.FindChild("GUI_Background").GetComponent<tk2dSprite>().color = new Color(buttonColor.r, buttonColor.g, buttonColor.b, buttonColor.a * (1f - _levelCompleteAnimation / LevelCompleteAminationMax));
+					GuiCompleteLevel.transform.FindChild("GUI_Background").GetComponent<tk2dSprite>().color = new Color(backgroundColor.r, backgroundColor.g, backgroundColor.b, backgroundColor.a * (1f - _levelCompleteAnimation / LevelCompleteAminationMax));
 					float shiftX = 0;
 					float currentShiftX = 0;
 

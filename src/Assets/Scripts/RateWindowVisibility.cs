@@ -12,7 +12,7 @@ namespace Assets.Scripts
         //visibility progress is between 0f and 1f; other variables depends on it
         public float VisibilityProgress = 0f;
 
-        private float _visililityTime = 0f;
+        private float _visibilityTime = 0f;
 
         private GuiSpriteParent _windowScript;
         private tk2dSprite _backgroundSprite;
@@ -31,12 +31,12 @@ namespace Assets.Scripts
         // Update is called once per frame
         void Update()
         {
-            if (_visililityTime < MaxVisibilityTime)
+            if (_visibilityTime < MaxVisibilityTime)
             {
-                _visililityTime += Time.unscaledDeltaTime;
-                if (_visililityTime >= MaxVisibilityTime)
+                _visibilityTime += Time.unscaledDeltaTime;
+                if (_visibilityTime >= MaxVisibilityTime)
                 {
-                    _visililityTime = MaxVisibilityTime;
+                    _visibilityTime = MaxVisibilityTime;
                 }
 
                 ChangeVisibility();
@@ -45,7 +45,7 @@ namespace Assets.Scripts
 
         private void ChangeVisibility()
         {
-            VisibilityProgress = _visililityTime / MaxVisibilityTime;
+            VisibilityProgress = _visibilityTime / MaxVisibilityTime;
 
             _windowScript.YByHeight = StartY + (EndY - StartY) * VisibilityProgress;
             _windowScript.ColliderYByHeight = StartY + (EndY - StartY) * VisibilityProgress;

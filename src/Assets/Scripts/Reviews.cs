@@ -178,7 +178,7 @@ namespace Assets.Scripts
             }
         }
 
-        public static void ShowRateGameWindow(string dialogTextKey)
+        public static void ShowRateGameWindow(string dialogText)
         {
             GameAnalytics.LeaveReview(GameAnalytics.LeaveReviewType.DialogAppear, CurrentStoreName());
 
@@ -187,7 +187,7 @@ namespace Assets.Scripts
             
             Main.GuiRateGameWindow = Instantiate(Resources.Load("GUI/GUI_Rate_Game_Window")) as GameObject;
 
-            Main.GuiRateGameWindow.transform.Find("Window/Text").GetComponent<TextMesh>().text = Localization.AddLineBreaks(dialogTextKey, 30);
+            Main.GuiRateGameWindow.transform.Find("Window/Text").GetComponent<TextMesh>().text = Localization.AddLineBreaks(dialogText, 30);
 
             Main.GuiRateGameWindow.SetActive(true);
         }
